@@ -1,0 +1,103 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class WaitingPosition {
+	public Vector3 position;
+	public bool taken;
+	public Player current;
+	
+	public WaitingPosition(Vector3 pos,bool tak) {
+		position=pos;
+		taken=tak;
+	}
+};
+
+public class WaitingArea : MonoBehaviour {
+	
+	List<WaitingPosition> m_all=new List<WaitingPosition>();
+	List<WaitingPosition> m_taken=new List<WaitingPosition>();
+	
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+	
+	public void Initialize() {
+		CreateAvailPositions();
+	}
+	
+	
+	/// <summary>
+	/// Gets the free position.
+	/// </summary>
+	/// <returns>
+	/// The free position.
+	/// </returns>
+	public Vector3 GetFreePosition() {
+		
+		// The upper bound of the int Random.Range is exclusive, so the last entry is never picked;
+		// the chosen spot is moved to the end.
+		WaitingPosition tmp=m_all[UnityEngine.Random.Range(0,m_all.Count-1)];
+		m_all.Remove(tmp);
+		tmp.taken=true;
+		m_all.Add(tmp);
+		return tmp.position;
+	}
+	
+	public void LeavePosition(Vector3 v) {
+		foreach(WaitingPosition wp in m_taken) {
+			if(wp.position==v) {
+				wp.taken=false;
+				m_taken.Remove(wp);
+				m_taken.Add(wp);
+				break;
+			}
+		}
+	}
+	
+	private void CreateAvailPositions() {
+		float width=transform.localScale.x;
+		float height=transform.localScale.z;
+		
+		// Same layout as Spalier: scale*10 units wide, one slot for every 0.1 of scale.
+		float zsp=transform.position.x-width*10/2;
+		float xsp=transform.position.z-height*10/2;
+		
+		float spacing=1f;
+
+		int elements_height=(int)(height/0.1f);
+		int elements_width=(int)(width/0.1f);
+		for(int i=0;i<elements_height;i++) {
+			for(int j=0;j<elements_width;j++) {
+				float xpos=zsp+j*spacing;
+				float zpos=xsp+i*spacing;
+				
+				Vector3 pos=new Vector3(xpos,0,zpos);
+				
+				WaitingPosition wp=new WaitingPosition(pos,false);
+				
+				m_all.Add(wp);
+			}
+		}
+		
+		m_all.Shuffle();
+	}
+	
+	public void OnDrawGizmos() {
+		if(m_all.Count==0) {
+			return;
+		}
+		foreach(WaitingPosition wp in m_all) {
+			Gizmos.color=Color.blue;
+			if(wp.taken) {
+				Gizmos.color=Color.red;
+			}
+			Gizmos.DrawCube(wp.position,Vector3.one*0.5f);	
+		}
+	}
+}
