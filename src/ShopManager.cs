@@ -31,6 +31,8 @@ public class ShopManager : MonoBehaviour {
     IABAndroidManager.purchaseSucceededEvent += OnPurchaseSuccess;
     IABAndroidManager.purchaseFailedEvent += OnPurchaseFailed;
     IABAndroidManager.transactionsRestoredEvent += OnRestoreFinished;
+    IABAndroidManager.transactionRestoreFailedEvent += OnRestoreFailed;
+    IABAndroidManager.purchaseRefundedEvent += OnPurchaseRefunded;
 
     string base64EncodedPublicKey = "YOUR_BASE64_ENCODED_PUBLIC_KEY";
 
