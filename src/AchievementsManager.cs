@@ -50,7 +50,8 @@ public class AchievementsManager : MonoBehaviour {
 
     /// <summary>
     /// Indexed by position through GrantAchievement, so the order of entries must match the indices
-    /// used below. Inserting or reordering shifts every later grant.
+    /// used below: 0-4 the airports, 5-37 the counters, 38-43 the other grants. Inserting or
+    /// reordering shifts every later grant.
     /// </summary>
     List<string> m_ids = new List<string>
         {  "10004320", // Übernachtung im Flughafen
@@ -58,15 +59,6 @@ public class AchievementsManager : MonoBehaviour {
             "10004340", // Cat
             "10004341", // Rocker
             "10004342", // The boss
-            "10004343", // Turbo Car
-            "10004344", // Holiday Ticket
-            "10004345", // Pfefferkorn
-            "10004346", // Prinz
-            "10004348", // Konfetti
-            "10004347", // JuJu Face
-            "10004381", // Amok im Belt
-            "10004382", // sing a song
-            "10004383", // Fahrkarte
             "10004349", // 10 Granny
             "10004350", // 100 Granny
             "10004351", // 500 Granny
@@ -100,6 +92,15 @@ public class AchievementsManager : MonoBehaviour {
             "10004378", // 50 Auskunft
             "10004379", // 50 Schmuggel
             "10004380", // 50 Trash
+            "10004343", // Turbo Car
+            "10004344", // Holiday Ticket
+            "10004345", // Pfefferkorn
+            "10004346", // Prinz
+            "10004348", // Konfetti
+            "10004347", // JuJu Face
+            "10004381", // Amok im Belt
+            "10004382", // sing a song
+            "10004383", // Fahrkarte
         };
 
     #endregion

@@ -35,8 +35,8 @@ public class Entrytarget : MonoBehaviour
 			{
 				StartCoroutine(GlobalManager.GetTutorial.ShowTutorialAfterSeconds(TutorialType.TUT_FIRST_GRANNY, 5f));
 				// The granny-versus-passenger tutorial appears only on level 2 of the airport
-				// named "Sylt".
-				if(GlobalManager.GetSavemanager.CurrentLevel == 2)
+				// named "Sylt"; CurrentLevel counts from 0.
+				if(GlobalManager.GetSavemanager.CurrentLevel == 1)
 				{
 					if(GlobalManager.GetSavemanager.GetAirport().name == "Sylt")
 					{

@@ -604,7 +604,7 @@ public class LevelMenuManager : MonoBehaviour {
 						if(GlobalManager.GetSavemanager.GetAirport().name == "Princess Juliana")
 						GlobalManager.Achievements.GrantAchievement(2);
 					else
-						if(GlobalManager.GetSavemanager.GetAirport().name == "Phi Phi")
+						if(GlobalManager.GetSavemanager.GetAirport().name == "Phi Phi Island")
 						GlobalManager.Achievements.GrantAchievement(3);
 					else
 						if(GlobalManager.GetSavemanager.GetAirport().name == "Maastricht Aachen")
