@@ -49,6 +49,7 @@ public static class MenuScene
 		airport.AddComponent<BoxCollider>();
 		Add<UILabel>(airport, "Label");
 		UISprite lockSprite = Add<UISprite>(airport, "Lock");
+		lockSprite.spriteName = "lock";
 		lockSprite.alpha = 0f;
 		airport.AddComponent<UIButtonAirport>().m_lock = lockSprite;
 

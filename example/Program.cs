@@ -26,7 +26,7 @@ public static class Program
 		UILabel label = go.GetComponent<UILabel>();
 		UISprite sprite = go.GetComponent<UISprite>();
 		if (label != null) line += "  \"" + label.text + "\"";
-		if (sprite != null) line += "  [" + sprite.spriteName + (sprite.alpha == 0f ? ", blank" : "") + "]";
+		if (sprite != null) line += "  [" + sprite.spriteName + (sprite.alpha == 0f ? ", transparent" : "") + "]";
 		Console.WriteLine(line);
 		for (int i = 0; i < t.GetChildCount(); i++) Print(t.GetChild(i), indent + "  ");
 	}

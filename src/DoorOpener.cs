@@ -52,7 +52,7 @@ public class DoorOpener : MonoBehaviour
 	
 	void OnTriggerExit(Collider collider)
 	{
-		if(collider.tag == "Player" || collider.tag == "SelectedPlayer" || collider.tag == "Engineer")
+		if(collider.tag == "Player" || collider.tag == "SelectedPlayer" || collider.tag == "Engineer" || collider.tag == "Bugglar")
 		{
 			if(IsExit)
 			{

@@ -143,7 +143,7 @@ public class EventManager : MonoBehaviour {
 				break;
 			case EvType.BUGGLAR:
 				GlobalManager.GetLevel.Players.SpawnBugglar();
-				GlobalManager.GetTutorial.ShowTutorialAfterSeconds(TutorialType.TUT_FIRST_BUGGLAR, 4f);
+				StartCoroutine(GlobalManager.GetTutorial.ShowTutorialAfterSeconds(TutorialType.TUT_FIRST_BUGGLAR, 4f));
 				break;
 			}
 		}

@@ -14,7 +14,7 @@ public class Violonist : MonoBehaviour {
 	void Start () {
 		m_credits=0;
 		
-		GlobalManager.GetTutorial.ShowTutorialAfterSeconds(TutorialType.TUT_VIOLONIST_EFFECT,10);
+		StartCoroutine(GlobalManager.GetTutorial.ShowTutorialAfterSeconds(TutorialType.TUT_VIOLONIST_EFFECT,10));
 	}
 	
 	/// <summary>
