@@ -22,11 +22,9 @@ public abstract class HallTest : LevelTest
 	}
 
 	static GameObject[] s_zones;
-	static HashSet<(GameObject, GameObject)> s_inside;
 
 	static void Register()
 	{
-		s_inside = new HashSet<(GameObject, GameObject)>();
 		Visitor<Engineer>("engineer", "engineer", "Engineer");
 		Visitor<Bugglar>("bugglar", "thief", "Bugglar").transform.position = new Vector3(0f, 2f, -7f);
 		Visitor<Cop>("cop", "cop", null).transform.position = new Vector3(0f, 2f, -7f);
@@ -75,24 +73,11 @@ public abstract class HallTest : LevelTest
 		Play(() => { Arrivals(); return done(); }, seconds);
 	}
 
-	protected static bool Inside(GameObject who, GameObject zone) { return s_inside.Contains((who, zone)); }
-
 	static void Arrivals()
 	{
 		if (Level.Players == null) return;
 		GameObject[] visitors = new[] { Engineer, Burglar }.Where(g => g != null).ToArray();
-		foreach (GameObject who in visitors.Concat(Passengers().Select(p => p.gameObject)))
-			foreach (GameObject zone in s_zones.Where(z => z != null))
-			{
-				if (zone.name == "Exit" && !visitors.Contains(who)) continue;
-				Vector3 d = who.transform.position - zone.transform.position;
-				bool inside = d.x * d.x + d.z * d.z < 1f;
-				if (inside == s_inside.Contains((who, zone))) continue;
-				if (inside) s_inside.Add((who, zone));
-				else s_inside.Remove((who, zone));
-				if (inside) zone.SendMessage("OnTriggerEnter", who.collider);
-				else if (zone.GetComponent<DoorOpener>() != null) zone.SendMessage("OnTriggerExit", who.collider);
-			}
+		Cross(visitors.Concat(Passengers().Select(p => p.gameObject)), s_zones.Where(z => z != null).ToArray(), zone => zone.GetComponent<DoorOpener>() != null);
 	}
 }
 

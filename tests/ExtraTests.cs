@@ -151,8 +151,6 @@ public class ExtraTests : LevelTest
 		ExtraScene.Register();
 	}
 
-	static HashSet<(GameObject, GameObject)> s_inside = new HashSet<(GameObject, GameObject)>();
-
 	static GameObject Clown { get { return GameObject.Find("clown(Clone)"); } }
 
 	/// <summary>Plays on as <see cref="LevelTest.Play(Func{bool}, float)"/>, with the extras' trigger messages.</summary>
@@ -169,17 +167,8 @@ public class ExtraTests : LevelTest
 		if (GlobalManager.GetInstance == null || Level == null || Level.Players == null) return;
 		List<GameObject> movers = Passengers().Select(p => p.gameObject).ToList();
 		if (Clown != null) movers.Add(Clown);
-		foreach (GameObject who in movers)
-			foreach (GameObject zone in ExtraScene.Zones.Where(z => z != null && z.activeInHierarchy))
-			{
-				Vector3 d = who.transform.position - zone.transform.position;
-				bool inside = d.x * d.x + d.z * d.z < 1f;
-				if (inside == s_inside.Contains((who, zone))) continue;
-				if (inside) s_inside.Add((who, zone));
-				else s_inside.Remove((who, zone));
-				if (inside) zone.SendMessage("OnTriggerEnter", who.collider);
-				else if (zone.GetComponent<Exit>() != null || zone.GetComponent<Infostation>() != null) zone.SendMessage("OnTriggerExit", who.collider);
-			}
+		Cross(movers, ExtraScene.Zones.Where(z => z != null && z.activeInHierarchy).ToArray(),
+			zone => zone.GetComponent<Exit>() != null || zone.GetComponent<Infostation>() != null);
 	}
 
 	static LevelExtra Extra(string name) { return Find(name).GetComponent<LevelExtra>(); }

@@ -267,7 +267,28 @@ public abstract class LevelTest : GameTest
 
 	protected static Target TargetOf(Player p) { return Find("Targetzones/Target_" + p.MyFlight.AssignedBelt.Name.Split('_')[1]).GetComponent<Target>(); }
 
-	static HashSet<(Player, GameObject)> s_inside = new HashSet<(Player, GameObject)>();
+	static HashSet<(GameObject, GameObject)> s_inside = new HashSet<(GameObject, GameObject)>();
+
+	/// <summary>
+	/// Sends the trigger messages Unity's physics would: a mover coming within a unit of a zone enters it, and
+	/// going farther leaves it, which only the zones that listen for it are told.
+	/// </summary>
+	protected static void Cross(IEnumerable<GameObject> movers, GameObject[] zones, Func<GameObject, bool> hearsExit)
+	{
+		foreach (GameObject who in movers)
+			foreach (GameObject zone in zones)
+			{
+				Vector3 d = who.transform.position - zone.transform.position;
+				bool inside = d.x * d.x + d.z * d.z < 1f;
+				if (inside == s_inside.Contains((who, zone))) continue;
+				if (inside) s_inside.Add((who, zone));
+				else s_inside.Remove((who, zone));
+				if (inside) zone.SendMessage("OnTriggerEnter", who.collider);
+				else if (hearsExit(zone)) zone.SendMessage("OnTriggerExit", who.collider);
+			}
+	}
+
+	protected static bool Inside(GameObject who, GameObject zone) { return s_inside.Contains((who, zone)); }
 
 	/// <summary>
 	/// Ticks frames until done, sending the trigger messages Unity's physics would: a passenger coming within a
@@ -288,17 +309,7 @@ public abstract class LevelTest : GameTest
 	{
 		GameObject[] zones = new[] { Find("/Level/Worldmarkers/Entry"), Find("Level/Worldmarkers/Exit") }
 			.Concat(Find("Targetzones").GetComponentsInChildren<Target>().Select(t => t.gameObject)).ToArray();
-		foreach (Player p in Passengers())
-			foreach (GameObject zone in zones)
-			{
-				Vector3 d = p.transform.position - zone.transform.position;
-				bool inside = d.x * d.x + d.z * d.z < 1f;
-				if (inside == s_inside.Contains((p, zone))) continue;
-				if (inside) s_inside.Add((p, zone));
-				else s_inside.Remove((p, zone));
-				if (inside) zone.SendMessage("OnTriggerEnter", p.collider);
-				else if (zone.GetComponent<Target>() != null) zone.SendMessage("OnTriggerExit", p.collider);
-			}
+		Cross(Passengers().Select(p => p.gameObject), zones, zone => zone.GetComponent<Target>() != null);
 		foreach (Luggage bag in Bags())
 		{
 			GameObject target = GameObject.Find("Targetzones/Target_" + bag.AttachedBelt.Name.Split('_')[1]);
