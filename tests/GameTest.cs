@@ -31,6 +31,14 @@ public abstract class GameTest
 		TickUntil(() => GlobalManager.GetInstance != null && GlobalManager.GetInstance.IsInitialized() && GameObject.Find("LoadingScreen") == null);
 	}
 
+	/// <summary>Shows one screen of the menu and hides the others, as the menu's navigation buttons do.</summary>
+	protected static void Show(string screen)
+	{
+		Transform root = Find("BusyBagMenu").transform;
+		for (int i = 0; i < root.GetChildCount(); i++)
+			root.GetChild(i).gameObject.SetActive(root.GetChild(i).name == screen);
+	}
+
 	protected static void TickUntil(Func<bool> done, int maxFrames = 3000)
 	{
 		for (int i = 0; i < maxFrames && !done(); i++) Engine.Tick();

@@ -235,8 +235,7 @@ public abstract class LevelTest : GameTest
 		foreach (TutorialType t in Enum.GetValues(typeof(TutorialType)))
 			PlayerPrefs.SetInt(t.ToString().ToLower(), unseen.Contains(t) ? 0 : 1);
 		BootMenu();
-		Transform menu = Find("BusyBagMenu").transform;
-		for (int i = 0; i < menu.GetChildCount(); i++) menu.GetChild(i).gameObject.SetActive(menu.GetChild(i).name == "AirportMenu");
+		Show("AirportMenu");
 		Find("AirportGrid").GetComponentsInChildren<UILabel>().First(l => l.text == airport).transform.parent.gameObject.SendMessage("OnClick");
 	}
 

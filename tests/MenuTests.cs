@@ -5,14 +5,6 @@ using Xunit;
 /// <summary>The menu's jobs, each run from the player's taps, slider moves and button messages on the menu scene.</summary>
 public class MenuTests : GameTest
 {
-	/// <summary>Shows one screen of the menu and hides the others, as the menu's navigation buttons do.</summary>
-	static void Show(string screen)
-	{
-		Transform root = Find("BusyBagMenu").transform;
-		for (int i = 0; i < root.GetChildCount(); i++)
-			root.GetChild(i).gameObject.SetActive(root.GetChild(i).name == screen);
-	}
-
 	static void Send(string message) { Find("BusyBagMenu").SendMessage(message); }
 
 	static void Tap(Component button) { button.gameObject.SendMessage("OnClick"); }

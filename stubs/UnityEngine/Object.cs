@@ -119,7 +119,7 @@ namespace UnityEngine
 			if (!includeInactive && !go.activeInHierarchy) return;
 			foreach (Component c in go.m_components)
 				if (c is T && !c.m_destroyed) found.Add((T)c);
-			foreach (Transform child in go.m_transform.m_children.ToArray())
+			foreach (Transform child in go.m_transform.m_children)
 				Collect(child.gameObject, includeInactive, found);
 		}
 
@@ -147,7 +147,7 @@ namespace UnityEngine
 		{
 			bool rooted = name.StartsWith("/");
 			string[] path = name.Trim('/').Split('/');
-			foreach (GameObject go in Engine.s_objects.ToArray())
+			foreach (GameObject go in Engine.s_objects)
 			{
 				if (!go.activeInHierarchy) continue;
 				Transform t = go.m_transform;
@@ -163,7 +163,7 @@ namespace UnityEngine
 		}
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			foreach (GameObject go in Engine.s_objects.ToArray())
+			foreach (GameObject go in Engine.s_objects)
 				if (go.activeInHierarchy && go.tag == tag) return go;
 			return null;
 		}
