@@ -72,8 +72,6 @@ public static class MenuScene
 
 		GameObject airports = Add(root, "AirportMenu");
 		Add<UIGrid>(airports, "AirportGrid");
-		GameObject code = Add(airports, "RedeemCode");
-		code.AddComponent<UIInput>();
 
 		GameObject levels = Add(root, "LevelMenu");
 		Add<UIGrid>(levels, "LevelSelectionGrid");
@@ -84,7 +82,10 @@ public static class MenuScene
 		Add<UILabel>(Add<UIDraggablePanel>(levels, "InfoPanel").gameObject, "AirportInfo");
 		Add<UISprite>(levels, "AirportImage");
 
-		Add<UIGrid>(Add(root, "ShopMenu"), "ShopGrid");
+		GameObject shop = Add(root, "ShopMenu");
+		Add<UIGrid>(shop, "ShopGrid");
+		GameObject code = Add(shop, "RedeemCode");
+		code.AddComponent<UIInput>();
 		Add(root, "HighscoreMenu");
 
 		GameObject options = Add(root, "OptionScreen");

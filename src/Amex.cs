@@ -47,11 +47,10 @@ public class Amex : MonoBehaviour {
         m_talkedplayers = new List<Player>();
         m_starting = transform.position;
         LoadModel();
+        LevelManager.OnSpeedChange += OnGlobalSpeedChange;
     }
 
     private void OnDisable() {
-        // Unsubscribes from the speed event, but Start never subscribes this handler, so speed
-        // changes do not reach this character.
         LevelManager.OnSpeedChange -= OnGlobalSpeedChange;
     }
 

@@ -52,9 +52,8 @@ public class Bugglar : MonoBehaviour {
             IsPaused = true;
         } else if(!GlobalManager.GetLevel.IsPaused && IsPaused){
             StartMoving();
-            // Resuming clears m_hasreachedtarget even after a theft, so the chase restarts toward
-            // the same traveller.
-            m_hasreachedtarget = false;
+            // A thief already on his way out keeps leaving.
+            m_hasreachedtarget = IsExiting;
             IsPaused = false;
         }
 
@@ -92,6 +91,7 @@ public class Bugglar : MonoBehaviour {
         // The button is enabled before the steal so the player can send police straight away.
         GlobalManager.GetLevel.LevelMenu.SetCopButtonActive();    
         m_hasreachedtarget = true;
+        CarriesLuggage = true;
         m_target.Steal();
         ExitBuilding();
     }
@@ -131,10 +131,14 @@ public class Bugglar : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ends the police event in the menu before the thief object is removed.
+    /// Ends the police event in the menu before the thief object is removed; a thief who got away
+    /// with the luggage ends his event here, a caught one's was ended by the cop.
     /// </summary>
     public void Exit(){
         GlobalManager.GetLevel.LevelMenu.CopEnded();
+        if(CarriesLuggage){
+            GlobalManager.GetLevel.Events.SetEventFinished();
+        }
         Destroy(gameObject);
     }
 
@@ -143,6 +147,7 @@ public class Bugglar : MonoBehaviour {
         if(m_target!=null){
             m_target.GiveStealingBack();
         }
+        CarriesLuggage = false;
         StopMoving();
     }
 

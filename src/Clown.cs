@@ -50,6 +50,7 @@ public class Clown : MonoBehaviour {
         m_talkedplayers = new List<Player>();
         m_starting = transform.position;
         LoadModel();
+        LevelManager.OnSpeedChange += OnGlobalSpeedChange;
         PlayerManager.OnJokerEventStarted += OnJokerEvent;
     }
 

@@ -43,8 +43,7 @@ public class Engineer : MonoBehaviour {
 
     private void OnGlobalSpeedChange(float speed){
         m_anim.speed = 2.5F * speed;
-        // Uses 1x here while SetBelt uses 2.5x, so a speed change slows the engineer.
-        m_aifollow.speed = 1f*speed;
+        m_aifollow.speed = 2.5f*speed;
     }
 
     // Update is called once per frame

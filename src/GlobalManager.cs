@@ -114,8 +114,8 @@ public class GlobalManager : MonoBehaviour { // explicit creation via InitManage
         ms_Container = gameObject;
         ms_Container.AddComponent<AudioListener>();
         DontDestroyOnLoad(gameObject);
-        // Looked up once here; stays null if the scene has no "LoadingScreen", and callers check
-        // for that.
+        // Looked up again as each menu or level starts; stays null if the scene has no
+        // "LoadingScreen", and callers check for that.
         GOLoadingScreen = GameObject.Find("LoadingScreen");
 	}
 	
@@ -220,11 +220,13 @@ public class GlobalManager : MonoBehaviour { // explicit creation via InitManage
 		// Cleared before starting, so IsLevelInitialized reads false while the new level is being
 		// built.
 		m_lInitialized = false;
+		GOLoadingScreen = GameObject.Find("LoadingScreen");
 		GetInstance.StartCoroutine(GetInstance.CreateLevel());
 	}
 	
 	public static void NewMenu() 
 	{
+		GOLoadingScreen = GameObject.Find("LoadingScreen");
 		GetInstance.StartCoroutine(GetInstance.CreateMembers());
 	}
 	

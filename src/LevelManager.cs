@@ -89,13 +89,6 @@ public class LevelManager : MonoBehaviour
 		{
 			GlobalManager.GetSoundManager.PlayMusic(SoundManager.Music.PHIPHI);
 		}
-		else if(GlobalManager.GetSavemanager.GetAirport().name == "Maastricht Aachen")
-		{
-			// m_playermanager is only added further down, so it is still null when this line runs.
-			// "Maastricht Aachen" is also caught by the first branch, so this line is never
-			// reached.
-			m_playermanager.CurrentViolonist = GameObject.Find("violonist").GetComponent<Violonist>();
-		}
 		else if(GlobalManager.GetSavemanager.GetAirport().id == "6")
 		{
 			GlobalManager.GetSoundManager.PlayMusic(SoundManager.Music.COLOGNE);
@@ -106,6 +99,10 @@ public class LevelManager : MonoBehaviour
 		m_luggagemanager = 	this.gameObject.AddComponent<LuggageManager>();
 		
 		m_playermanager = 	this.gameObject.AddComponent<PlayerManager>();
+		if(GlobalManager.GetSavemanager.GetAirport().name == "Maastricht Aachen")
+		{
+			m_playermanager.CurrentViolonist = GameObject.Find("violonist").GetComponent<Violonist>();
+		}
 		
 		m_targetmanager = 	this.gameObject.AddComponent<TargetManager>();
 		

@@ -638,8 +638,6 @@ public class LevelMenuManager : MonoBehaviour {
 		public void HideLoadingScreen(bool showingame){
 			if(showingame)
 				ShowIngameMenu();
-			// Null-checked here but not in ShowLoadingScreen. Hiding can run when the loading
-			// screen object no longer exists.
 			if(GlobalManager.GOLoadingScreen != null)
 				GlobalManager.GOLoadingScreen.SetActive(false);
 		}

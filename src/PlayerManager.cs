@@ -185,7 +185,8 @@ public class PlayerManager : MonoBehaviour
             if (isonlyluggage)
             {
                 pscript.Sick = true;
-                // Holds the most recent sick passenger, read later through GetSickPerson.
+                // Holds the most recent sick passenger, GetSickPerson's answer when none waits at
+                // the info desk.
                 m_sickperson = go.GetComponent<Player>();
                 m_sickhasspawned = true;
                 StartCoroutine(GlobalManager.GetTutorial.ShowTutorialAfterSeconds(TutorialType.TUT_SICK, 5f));
@@ -758,6 +759,14 @@ public class PlayerManager : MonoBehaviour
 
     public Player GetSickPerson()
     {
+        // The doctor treats the sick passenger waiting at the info desk.
+        foreach (Player p in m_players)
+        {
+            if (p.Sick && p.IsUsingInfo)
+            {
+                return p;
+            }
+        }
         return m_sickperson;
     }
 

@@ -8,8 +8,8 @@ using static MenuScene;
 
 /// <summary>
 /// A level with the hall's visitors: the engineer, the burglar and the cop (each with its model), a repair point
-/// before each belt, a door opener in the entry, the camera's own view of 33.4 degrees and Maastricht's
-/// violinist. Arrivals at the repair points, the opener and the exit are sent as Unity's physics would.
+/// before each belt, a door opener in the entry and the camera's own view of 33.4 degrees. Arrivals at the repair
+/// points, the opener and the exit are sent as Unity's physics would.
 /// </summary>
 public abstract class HallTest : LevelTest
 {
@@ -36,7 +36,6 @@ public abstract class HallTest : LevelTest
 			s_zones = Find("Worldmarkers").GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Repairpoint_"))
 				.Select(t => t.gameObject.AddComponent<RepairPoint>().gameObject).Concat(new[] { opener, Find("Level/Worldmarkers/Exit") }).ToArray();
 			Camera.main.fieldOfView = 33.4f;
-			if (scene == "maastricht") Add<Violonist>(null, "violonist").gameObject.AddComponent<Animation>();
 		};
 	}
 
@@ -163,6 +162,45 @@ public class EventTests : HallTest
 		Assert.False(Menu.m_cop.activeSelf);
 		Walk(() => Time.timeSinceLevelLoad > 80f);
 		Assert.Equal(0f, Bar(robbed));
+	}
+
+	[Fact]
+	public void A_burglar_on_his_way_out_keeps_leaving_after_a_pause_and_robs_no_one_again()
+	{
+		StartSavonlinna();
+		Walk(() => Menu.m_cop.activeSelf);
+		Press("PauseGame");
+		Play(0.1f);
+		Press("PauseGame");
+		float resumed = Time.time;
+		Walk(() => { Assert.Equal(Level.LevelExit, Burglar.GetComponent<AIFollow>().targetposition); return Time.time > resumed + 1f; });
+		Press("CallCop");
+		Play(0.1f);
+		Assert.False(Blinks(Menu.m_cop));
+	}
+
+	[Fact]
+	public void After_a_burglar_got_away_the_levels_next_event_comes()
+	{
+		UnityEngine.Random.seed = 3;
+		PlayerPrefs.SetInt("level_2_0", 1);
+		StartLevel("Phi Phi Island", 1);
+		Walk(() => Burglar != null || Menu.m_repair.activeSelf);
+		Assert.False(Menu.m_repair.activeSelf);
+		Walk(() => Burglar == null);
+		Walk(() => Menu.m_repair.activeSelf, 100f);
+	}
+
+	[Fact]
+	public void Speedup_makes_the_engineer_walk_faster()
+	{
+		StartLevel("Sylt", 3);
+		Walk(() => Menu.m_repair.activeSelf);
+		Press("CallEngineer");
+		Play(0.1f);
+		float walk = Engineer.GetComponent<AIFollow>().speed;
+		Press("Speedup");
+		Assert.Equal(2 * walk, Engineer.GetComponent<AIFollow>().speed);
 	}
 
 	[Fact]

@@ -128,8 +128,8 @@ public static class ExtraScene
 		}
 		if (scene == "maastricht")
 		{
-			GameObject violinist = Zone("violonist", -6f, -4f);
-			violinist.AddComponent<Animation>();
+			GameObject violinist = GameObject.Find("violonist");
+			Zones.Add(violinist);
 			Extra<Violonist>(violinist, LevelExtra.Extra.VIOLINIST);
 			GameObject dutyexit = Marker("DutyExit", -3f, -5f);
 			Zones.Add(dutyexit);
@@ -223,14 +223,16 @@ public class ExtraTests : LevelTest
 		Run(() => p == null || Level.IsPaused);
 	}
 
-	/// <summary>Serves every passenger as each comes in, until the result screen shows and the counters are saved.</summary>
-	static void Finish()
+	/// <summary>Serves every passenger as each comes in (first sending him where given), until the result screen shows and the counters are saved.</summary>
+	static void Finish(Action<Player> first = null)
 	{
 		while (!ResultShown)
 		{
 			Player next = null;
 			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag)) != null));
-			if (!ResultShown) Deliver(next);
+			if (ResultShown) break;
+			if (first != null) first(next);
+			Deliver(next);
 		}
 	}
 
@@ -417,6 +419,19 @@ public class ExtraTests : LevelTest
 	}
 
 	[Fact]
+	public void With_two_sick_passengers_in_the_hall_the_doctor_cures_the_one_at_the_info_desk()
+	{
+		Unlock("level_0_0", "level_0_1");
+		UnityEngine.Random.seed = 31;
+		StartLevel("Sylt", 3);
+		Run(() => Passengers().Count(p => p.Sick && Waiting(p)) == 2);
+		Player first = Passengers().First(p => p.Sick), second = Passengers().Last(p => p.Sick);
+		Send(first, () => Level.Players.InfoHit(Extra("Infostation")), () => !first.Sick);
+		Assert.True(Apart(Doctor.transform, first) < 1f);
+		Assert.True(second.Sick);
+	}
+
+	[Fact]
 	public void A_passenger_to_be_picked_up_keeps_waiting_with_his_bag_until_sent_to_his_driver_who_holds_up_a_sign_and_one_who_is_not_leaves_with_his()
 	{
 		Unlock("level_0_2");
@@ -514,6 +529,40 @@ public class ExtraTests : LevelTest
 		Assert.InRange(Loss(other) / normal, 0.99f, 1.01f);
 		Finish();
 		Assert.Equal(1, Saved("violin"));
+	}
+
+	[Fact]
+	public void The_violinist_still_playing_as_a_level_of_Maastricht_Aachen_ends_earns_his_achievement()
+	{
+		Unlock("level_3_0");
+		Gree.Achievement.RegisteredIds.Add("10004347");
+		StartLevel("Maastricht Aachen", 1);
+		Finish(p =>
+		{
+			Run(() => Waiting(p));
+			Send(p, () => Level.Players.ViolinHit(Extra("violonist")), () => p.HasGivenCredit);
+		});
+		Assert.True(Find("violonist").GetComponent<Violonist>().IsPlaying);
+		Assert.Contains("10004347", Gree.Achievement.ReportedProgress.Select(a => a.id));
+	}
+
+	[Fact]
+	public void Speedup_makes_the_card_seller_and_the_clown_walk_faster()
+	{
+		Unlock("level_1_0");
+		StartLevel("Princess Juliana", 1);
+		AIFollow seller = Find("amex(Clone)").GetComponent<AIFollow>();
+		float walk = seller.speed;
+		Menu.gameObject.SendMessage("Speedup");
+		Assert.Equal(2 * walk, seller.speed);
+
+		Restart();
+		Unlock("airport_5");
+		StartLevel("Cologne Bonn", 1);
+		AIFollow clown = Clown.GetComponent<AIFollow>();
+		walk = clown.speed;
+		Menu.gameObject.SendMessage("Speedup");
+		Assert.Equal(2 * walk, clown.speed);
 	}
 
 	[Fact]

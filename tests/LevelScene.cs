@@ -200,6 +200,7 @@ public static class LevelScene
 		Add(cam, "Bottom");
 		Add(cam, "FullClose");
 		Add(null, "Luggage");
+		if (scene == "maastricht") At(null, "violonist", -6f, -4f).AddComponent<Animation>().gameObject.AddComponent<Violonist>();
 		Add(null, "LoadingScreen");
 		Add<InitLevel>(null, "Init");
 		if (Extras != null) Extras(scene);

@@ -240,6 +240,16 @@ public class LevelTests : LevelTest
 	}
 
 	[Fact]
+	public void The_loading_screen_is_hidden_once_the_level_is_up_and_again_back_at_the_menu()
+	{
+		StartLevel("Sylt", 1);
+		Assert.Null(GameObject.Find("LoadingScreen"));
+		Press("BackToMenu");
+		WaitForMenu();
+		Assert.Null(GameObject.Find("LoadingScreen"));
+	}
+
+	[Fact]
 	public void Next_after_an_airports_last_level_grants_its_achievement_and_goes_back_to_the_menu_noticing_the_next_airport()
 	{
 		PlayerPrefs.SetInt("level_2_0", 1);

@@ -144,17 +144,21 @@ public class MenuTests : GameTest
 	public void A_wrong_code_shows_the_code_error_and_the_shops_code_unlocks_Cologne_for_good()
 	{
 		BootMenu();
-		Show("AirportMenu");
-		UIInput code = Find("AirportMenu").GetComponentsInChildren<UIInput>(true)[0];
+		Show("ShopMenu");
+		UIInput code = Find("ShopMenu").GetComponentsInChildren<UIInput>(true)[0];
 		code.text = "letmein";
 		Send("OnSubmit");
 		AnswerPopup("This code is not valid.");
 		Engine.Tick();
+		Show("AirportMenu");
 		Assert.Equal(FiveAirports, Labels("AirportGrid"));
 
+		Show("ShopMenu");
 		code.text = "terminal";
 		Send("OnSubmit");
 		AnswerPopup("Success");
+		Engine.Tick();
+		Assert.True(Find("ShopMenu").activeInHierarchy);
 		Restart();
 		BootMenu();
 		Show("AirportMenu");
