@@ -164,4 +164,34 @@ public class ControlTests : HallTest
 		Assert.Equal(turn, cam.transform.localRotation);
 		Assert.Equal(33.4f, cam.fieldOfView);
 	}
+
+	[Fact]
+	public void A_tap_on_the_empty_floor_selects_no_one_and_leaves_the_selected_passenger_where_he_is()
+	{
+		StartLevel("Sylt", 1);
+		Player p = null;
+		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		Tap(p);
+		Play(() => !p.IsMoving);
+		Vector3 at = p.transform.position;
+		FingerGestures.RaiseTap(OnScreen(new Vector3(-5f, 0f, 1f)));
+		Play(1f);
+		Assert.Equal(new[] { p }, Passengers().Where(x => x.IsSelected));
+		Assert.Equal(at, p.transform.position);
+	}
+
+	[Fact]
+	public void A_double_tap_on_a_passenger_sent_to_his_belt_sends_him_back_to_wait_and_frees_the_target()
+	{
+		StartLevel("Sylt", 1);
+		Player p = null;
+		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		Tap(p);
+		Tap(TargetOf(p));
+		Play(0.5f);
+		Assert.True(p.IsPreOccupying);
+		DoubleTap(p);
+		Assert.False(p.IsPreOccupying || TargetOf(p).PreOccupied);
+		Assert.InRange(p.GetComponent<AIFollow>().targetposition.z, -4.1f, -1.9f);
+	}
 }

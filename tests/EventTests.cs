@@ -8,8 +8,8 @@ using static MenuScene;
 
 /// <summary>
 /// A level with the hall's visitors: the engineer, the burglar and the cop (each with its model), a repair point
-/// before each belt, a door opener in the entry and the camera's own view of 33.4 degrees. Arrivals at the repair
-/// points, the opener and the exit are sent as Unity's physics would.
+/// before each belt and a door opener in the entry. Arrivals at the repair points, the opener and the exit are sent
+/// as Unity's physics would.
 /// </summary>
 public abstract class HallTest : LevelTest
 {
@@ -35,7 +35,6 @@ public abstract class HallTest : LevelTest
 			opener.AddComponent<DoorOpener>();
 			s_zones = Find("Worldmarkers").GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("Repairpoint_"))
 				.Select(t => t.gameObject.AddComponent<RepairPoint>().gameObject).Concat(new[] { opener, Find("Level/Worldmarkers/Exit") }).ToArray();
-			Camera.main.fieldOfView = 33.4f;
 		};
 	}
 

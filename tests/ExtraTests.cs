@@ -183,7 +183,7 @@ public class ExtraTests : LevelTest
 		if (s_tapped != null && s_tapped != p && Time.time < s_tappedAt + 2.1f) Run(s_tappedAt + 2.1f - Time.time);
 		s_tapped = p;
 		s_tappedAt = Time.time;
-		Level.Players.PlayerClicked(p);
+		Tap(p);
 	}
 
 	/// <summary>Taps the passenger, then the extra, and plays on until the need is met (tapping again if the card seller stopped it).</summary>
@@ -201,16 +201,15 @@ public class ExtraTests : LevelTest
 	/// <summary>Meets a passenger's needs at the extras, as the player would.</summary>
 	static void Meet(Player p)
 	{
-		PlayerManager players = Level.Players;
-		if (p.Sick) Send(p, () => players.InfoHit(Extra("Infostation")), () => !p.Sick);
-		if (p.HasGarbage) Send(p, () => players.BinHit(Find("Bin").transform.position), () => !p.HasGarbage);
+		if (p.Sick) Send(p, () => Tap(Extra("Infostation")), () => !p.Sick);
+		if (p.HasGarbage) Send(p, () => Tap(Extra("Bin")), () => !p.HasGarbage);
 		if (p.MustPee)
 		{
 			Run(() => !Find("Toilet").GetComponent<Toilet>().Occupied);
-			Send(p, () => players.ToiletHit(Extra("Toilet")), () => !p.MustPee);
+			Send(p, () => Tap(Extra("Toilet")), () => !p.MustPee);
 		}
-		if (p.MustDrink) Send(p, () => players.WaterHit(Extra("Drink")), () => !p.MustDrink);
-		if (p.NeedsCart) Send(p, () => players.CartStationHit(Find("Cartstation").transform.position), () => p.HasCart);
+		if (p.MustDrink) Send(p, () => Tap(Extra("Drink")), () => !p.MustDrink);
+		if (p.NeedsCart) Send(p, () => Tap(Extra("Cartstation")), () => p.HasCart);
 	}
 
 	/// <summary>Serves a passenger once it is in: its needs, its bags, its driver; plays on until it left.</summary>
@@ -218,18 +217,18 @@ public class ExtraTests : LevelTest
 	{
 		Run(() => p.HasReachedEntry);
 		Meet(p);
-		Send(p, () => Level.Players.TargetClicked(TargetOf(p)), () => p.IsCarryingBag);
-		if (p.Pickup) Send(p, () => Level.Players.DriverHit(GameObject.Find("driver(Clone)").GetComponent<LevelExtra>()), () => p == null);
+		Send(p, () => Tap(TargetOf(p)), () => p.IsCarryingBag);
+		if (p.Pickup) Send(p, () => Tap(Find("driver(Clone)").transform), () => p == null);
 		Run(() => p == null || Level.IsPaused);
 	}
 
-	/// <summary>Serves every passenger as each comes in (first sending him where given), until the result screen shows and the counters are saved.</summary>
+	/// <summary>Serves every passenger as each comes in and is in sight (first sending him where given), until the result screen shows and the counters are saved.</summary>
 	static void Finish(Action<Player> first = null)
 	{
 		while (!ResultShown)
 		{
 			Player next = null;
-			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag)) != null));
+			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag && InSight(p))) != null));
 			if (ResultShown) break;
 			if (first != null) first(next);
 			Deliver(next);
@@ -287,8 +286,9 @@ public class ExtraTests : LevelTest
 	/// </summary>
 	static Player NeedMet(string extra, Func<Player, bool> needs, Action tap)
 	{
-		Run(() => Passengers().Any(p => needs(p) && Waiting(p)) && Passengers().Any(p => !needs(p) && Waiting(p)));
-		Player needy = Passengers().First(p => needs(p) && Waiting(p)), other = Passengers().First(p => !needs(p) && Waiting(p));
+		Func<Player, bool> shown = p => Waiting(p) && InSight(p);
+		Run(() => Passengers().Any(p => needs(p) && shown(p)) && Passengers().Any(p => !needs(p) && shown(p)));
+		Player needy = Passengers().First(p => needs(p) && shown(p)), other = Passengers().First(p => !needs(p) && shown(p));
 		Select(other);
 		tap();
 		Find(extra).SendMessage("OnTriggerEnter", other.collider);
@@ -311,13 +311,13 @@ public class ExtraTests : LevelTest
 		Player first = Passengers().First(p => p.MustPee), second = Passengers().Last(p => p.MustPee), other = Passengers().First(p => !p.MustPee && Waiting(p));
 		Toilet toilet = Find("Toilet").GetComponent<Toilet>();
 		Select(other);
-		Level.Players.ToiletHit(Extra("Toilet"));
+		Tap(Extra("Toilet"));
 		Find("Toilet").SendMessage("OnTriggerEnter", other.collider);
 		Run(1f);
 		Assert.True(Waiting(other));
 		Assert.False(toilet.Occupied || other.IsUsingToilet);
 
-		foreach (Player p in new[] { first, second }) { Select(p); Level.Players.ToiletHit(Extra("Toilet")); }
+		foreach (Player p in new[] { first, second }) { Select(p); Tap(Extra("Toilet")); }
 		Run(() => toilet.Occupied);
 		Player user = first.IsUsingToilet ? first : second, turned = user == first ? second : first;
 		float occupied = Time.time;
@@ -338,7 +338,7 @@ public class ExtraTests : LevelTest
 	{
 		Unlock("level_0_2");
 		StartLevel("Savonlinna", 1);
-		NeedMet("Drink", p => p.MustDrink, () => Level.Players.WaterHit(Extra("Drink")));
+		NeedMet("Drink", p => p.MustDrink, () => Tap(Extra("Drink")));
 		Finish();
 		Assert.Equal(1, Saved("drinkwater"));
 	}
@@ -349,7 +349,7 @@ public class ExtraTests : LevelTest
 		Unlock("level_0_0");
 		UnityEngine.Random.seed = 5;
 		StartLevel("Sylt", 2);
-		NeedMet("Bin", p => p.HasGarbage, () => Level.Players.BinHit(Find("Bin").transform.position));
+		NeedMet("Bin", p => p.HasGarbage, () => Tap(Extra("Bin")));
 		Finish();
 		Assert.Equal(2, Saved("trashcan"));
 	}
@@ -360,14 +360,14 @@ public class ExtraTests : LevelTest
 		Unlock("level_1_0");
 		UnityEngine.Random.seed = 1;
 		StartLevel("Princess Juliana", 1);
-		Player p = NeedMet("Cartstation", x => x.NeedsCart && !x.HasCart, () => Level.Players.CartStationHit(Find("Cartstation").transform.position));
+		Player p = NeedMet("Cartstation", x => x.NeedsCart && !x.HasCart, () => Tap(Extra("Cartstation")));
 		Run(0.1f);
 		Assert.Single(Passengers(), x => x.HasCart);
 		Assert.Same(p.transform, p.Cart.transform.parent);
 		Assert.Equal(new Vector3(0f, -1.9f, 0f), p.Cart.transform.localPosition);
 		Select(p);
 		Assert.Equal(2, Menu.m_icons.Count(i => i.spriteName != "empty"));
-		Send(p, () => Level.Players.TargetClicked(TargetOf(p)), () => p.IsCarryingBag);
+		Send(p, () => Tap(TargetOf(p)), () => p.IsCarryingBag);
 		Luggage[] bags = p.Cart.GetComponentsInChildren<Luggage>();
 		Assert.Equal(p.Wanted.OrderBy(l => l.id), bags.Select(b => b.Attached).OrderBy(l => l.id));
 		Assert.Equal(new[] { 0.03f, 0.05f }, bags.Select(b => (float)Math.Round(b.transform.localPosition.y, 3)));
@@ -385,7 +385,7 @@ public class ExtraTests : LevelTest
 		Player sick = Passengers().First(p => p.Sick), healthy = Passengers().First(p => !p.Sick && Waiting(p));
 		Infostation desk = Find("Infostation").GetComponent<Infostation>();
 		Select(healthy);
-		Level.Players.InfoHit(Extra("Infostation"));
+		Tap(Extra("Infostation"));
 		desk.gameObject.SendMessage("OnTriggerEnter", healthy.collider);
 		desk.gameObject.SendMessage("OnTriggerExit", healthy.collider);
 		Run(1f);
@@ -396,11 +396,11 @@ public class ExtraTests : LevelTest
 		Select(sick);
 		HashSet<string> icons = new HashSet<string>();
 		Run(() => { icons.Add(Menu.m_icons[0].spriteName); return icons.Count > 2; }, 5f);
-		Send(sick, () => Level.Players.InfoHit(Extra("Infostation")), () => sick.IsUsingInfo);
+		Send(sick, () => Tap(Extra("Infostation")), () => sick.IsUsingInfo);
 		Run(0.5f);
 		Assert.True(Away(sick, "Infostation") < 1f && !sick.IsMoving);
 		Assert.True(desk.Occupied);
-		Level.Players.TargetClicked(TargetOf(sick));
+		Tap(TargetOf(sick));
 		Assert.False(sick.IsPreOccupying);
 		Run(() => Vector3.Distance(Doctor.transform.position, sick.transform.position) < 1f);
 		float reached = Time.time;
@@ -426,7 +426,7 @@ public class ExtraTests : LevelTest
 		StartLevel("Sylt", 3);
 		Run(() => Passengers().Count(p => p.Sick && Waiting(p)) == 2);
 		Player first = Passengers().First(p => p.Sick), second = Passengers().Last(p => p.Sick);
-		Send(first, () => Level.Players.InfoHit(Extra("Infostation")), () => !first.Sick);
+		Send(first, () => Tap(Extra("Infostation")), () => !first.Sick);
 		Assert.True(Apart(Doctor.transform, first) < 1f);
 		Assert.True(second.Sick);
 	}
@@ -448,20 +448,20 @@ public class ExtraTests : LevelTest
 		Player other = null;
 		Run(() => (other = Passengers().FirstOrDefault(p => !p.Pickup && !p.MustDrink && Waiting(p))) != null);
 		Select(other);
-		Level.Players.DriverHit(driver.GetComponent<LevelExtra>());
+		Tap(driver);
 		Run(1f);
 		Assert.True(Waiting(other));
-		Send(other, () => Level.Players.TargetClicked(TargetOf(other)), () => other.IsCarryingBag);
+		Send(other, () => Tap(TargetOf(other)), () => other.IsCarryingBag);
 		Assert.True(other.IsLeaving);
 
 		Run(() => pickup.HasReachedEntry);
-		Send(pickup, () => Level.Players.TargetClicked(TargetOf(pickup)), () => pickup.IsCarryingBag);
+		Send(pickup, () => Tap(TargetOf(pickup)), () => pickup.IsCarryingBag);
 		Assert.False(pickup.IsLeaving);
 		Assert.True(Homing(pickup));
 		Run(() => Waiting(pickup));
 		Run(2f);
 		Assert.True(Waiting(pickup));
-		Send(pickup, () => Level.Players.DriverHit(driver.GetComponent<LevelExtra>()), () => pickup.IsLeaving);
+		Send(pickup, () => Tap(driver), () => pickup.IsLeaving);
 		Assert.True(Apart(pickup, driver) <= 1f);
 		Assert.False(sign.activeSelf);
 		Assert.Equal(Level.LevelExit, driver.GetComponent<AIFollow>().targetposition);
@@ -480,19 +480,19 @@ public class ExtraTests : LevelTest
 		Assert.True(Playing("sylt"));
 
 		Select(pianist);
-		Level.Players.PianoHit();
+		Tap(Extra("Piano"));
 		Run(() => pianist.State == Player.PlayerState.PLAYING_PIANO);
 		Vector3 at = pianist.transform.position, piano = Level.LevelExtra.position;
 		Assert.Equal((piano.x, piano.z), (at.x, at.z));
 		Assert.True(Playing("piano"));
 		Select(other);
-		Level.Players.PianoHit();
+		Tap(Extra("Piano"));
 		Assert.True(pianist.IsSelected);
 		Assert.False(other.IsSelected);
 		Run(2f);
 		Assert.Equal(at, pianist.transform.position);
 
-		Level.Players.TargetClicked(TargetOf(pianist));
+		Tap(TargetOf(pianist));
 		Assert.False(Playing("piano"));
 		Assert.InRange(Away(pianist, "Piano"), 0.9f, 1f);
 		Run(() => pianist.IsCarryingBag);
@@ -506,13 +506,14 @@ public class ExtraTests : LevelTest
 		Unlock("level_3_0");
 		StartLevel("Maastricht Aachen", 1);
 		Run(() => Passengers().Count(Waiting) == 2);
-		Player payer = Passengers()[0], other = Passengers()[1];
+		Player other = Passengers()[1], payer = null;
 		Violonist violinist = Find("violonist").GetComponent<Violonist>();
 		Find("violonist").SendMessage("OnTriggerEnter", other.collider);
 		float normal = Loss(other);
 		Assert.False(violinist.IsPlaying);
 
-		Send(payer, () => Level.Players.ViolinHit(Extra("violonist")), () => payer.HasGivenCredit);
+		Run(() => (payer = Passengers().FirstOrDefault(p => p != other && Waiting(p) && InSight(p))) != null);
+		Send(payer, () => Tap(Extra("violonist")), () => payer.HasGivenCredit);
 		Assert.True(Away(payer, "violonist") < 1f);
 		Assert.True(Homing(payer));
 		Run(0.1f);
@@ -520,7 +521,7 @@ public class ExtraTests : LevelTest
 		Assert.True(Playing("violin"));
 		Assert.InRange(Loss(other) / normal, 0.89f, 0.91f);
 		Select(payer);
-		Level.Players.ViolinHit(Extra("violonist"));
+		Tap(Extra("violonist"));
 		Run(1f);
 		Assert.False(Away(payer, "violonist") < 3f);
 		Run(() => !violinist.IsPlaying);
@@ -540,7 +541,7 @@ public class ExtraTests : LevelTest
 		Finish(p =>
 		{
 			Run(() => Waiting(p));
-			Send(p, () => Level.Players.ViolinHit(Extra("violonist")), () => p.HasGivenCredit);
+			Send(p, () => Tap(Extra("violonist")), () => p.HasGivenCredit);
 		});
 		Assert.True(Find("violonist").GetComponent<Violonist>().IsPlaying);
 		Assert.Contains("10004347", Gree.Achievement.ReportedProgress.Select(a => a.id));
@@ -590,7 +591,7 @@ public class ExtraTests : LevelTest
 			}
 			Target free = FreeTarget();
 			Select(p);
-			Level.Players.TargetClicked(free);
+			Tap(free);
 			Assert.False(p.TalkedTo);
 		}
 		Assert.Equal(Level.LevelExit, seller.GetComponent<AIFollow>().targetposition);
@@ -611,20 +612,20 @@ public class ExtraTests : LevelTest
 		Player diva = Passengers().First(p => p.Type == Player.PlayerType.DIVA), other = Passengers().First(p => p != diva && Waiting(p));
 		GameObject stars = Find("BeltEntry").GetComponent<WalkableBelt>().m_stars;
 		Select(other);
-		Level.Players.BeltHit(Extra("BeltEntry"));
+		Tap(Extra("BeltEntry"));
 		Find("BeltEntry").SendMessage("OnTriggerEnter", other.collider);
 		Run(1f);
 		Assert.True(Waiting(other) && !other.IsWalkingOnBelt);
 		Assert.False(stars.activeSelf);
 
-		Send(diva, () => Level.Players.BeltHit(Extra("BeltEntry")), () => diva.IsWalkingOnBelt);
+		Send(diva, () => Tap(Extra("BeltEntry")), () => diva.IsWalkingOnBelt);
 		Assert.True(stars.activeSelf);
 		Assert.False(diva.IsSelected);
 		Transform ride = diva.transform.parent.parent;
 		Assert.Equal("juliana_1(Clone)", ride.name);
 		AnimationState move = ride.GetComponent<Luggage>().m_anim["move"];
 		Assert.Equal((Level.Luggage.Belts[0].animation["move"].speed, 0.3f), (move.speed, move.time));
-		Level.Players.PlayerClicked(diva);
+		Tap(diva);
 		Assert.False(diva.IsSelected);
 		float bar = Bar(diva);
 		Run(2f);
@@ -652,7 +653,7 @@ public class ExtraTests : LevelTest
 		float normal = Loss(other);
 		Assert.Equal(tank.m_darktextures, tank.m_materials.Select(m => m.mainTexture));
 
-		Send(visitor, () => Level.Players.AquariumHit(Extra("Aquarium")), () => visitor.HasVisitedAquarium);
+		Send(visitor, () => Tap(Extra("Aquarium")), () => visitor.HasVisitedAquarium);
 		Assert.True(Away(visitor, "AquaTarget") < 1f);
 		Assert.True(Homing(visitor));
 		Run(0.1f);
@@ -660,7 +661,7 @@ public class ExtraTests : LevelTest
 		Assert.Equal(tank.m_littextures, tank.m_materials.Select(m => m.mainTexture));
 		Assert.InRange(Loss(other) / normal, 0.89f, 0.91f);
 		Select(visitor);
-		Level.Players.AquariumHit(Extra("Aquarium"));
+		Tap(Extra("Aquarium"));
 		Run(1f);
 		Assert.False(Away(visitor, "AquaTarget") < 3f);
 		Run(() => tank.m_materials[0].mainTexture == tank.m_darktextures[0]);
@@ -679,14 +680,14 @@ public class ExtraTests : LevelTest
 		Run(() => (declared = Passengers().FirstOrDefault(p => p.Duty && p.HasReachedEntry)) != null);
 		Select(declared);
 		Assert.Equal("zollIcon", Menu.m_duty.spriteName);
-		Level.Players.GoToDuty(duty);
+		Tap(duty);
 		Assert.False(duty.m_indicator.activeSelf);
-		Send(declared, () => Level.Players.TargetClicked(TargetOf(declared)), () => declared.IsCarryingBag);
+		Send(declared, () => Tap(TargetOf(declared)), () => declared.IsCarryingBag);
 		Assert.True(declared.DutyLeaving && !declared.IsLeaving);
 		int score = declared.Score, before = Points;
 		Select(declared);
 		Assert.True(normal.m_indicator.activeSelf && !duty.m_indicator.activeSelf);
-		Level.Players.GoToDuty(duty);
+		Tap(duty);
 		Assert.True(duty.m_indicator.activeSelf && !normal.m_indicator.activeSelf);
 		Run(() => declared == null);
 		Assert.Equal(score, Points - before);
@@ -698,10 +699,10 @@ public class ExtraTests : LevelTest
 		while (!ResultShown)
 		{
 			Player next = null;
-			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag)) != null));
+			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag && InSight(p))) != null));
 			if (ResultShown) break;
 			before = Points;
-			Send(next, () => Level.Players.TargetClicked(TargetOf(next)), () => next.IsCarryingBag);
+			Send(next, () => Tap(TargetOf(next)), () => next.IsCarryingBag);
 			score = next.Score;
 			Run(() => next == null || Level.IsPaused);
 			outcomes.Add((next.Duty ? "duty " : "") + (next.Busted ? (Points - before).ToString() : "x" + (Points - before) / score));
@@ -720,7 +721,7 @@ public class ExtraTests : LevelTest
 		Player busy = null;
 		Run(() => (busy = Passengers().FirstOrDefault(p => p.HasTakenWaiting)) != null);
 		Select(busy);
-		Level.Players.TargetClicked(TargetOf(busy));
+		Tap(TargetOf(busy));
 		Run(() => Passengers().Any(p => p.IsDancing));
 		Assert.True(Playing("polonaise_clap"));
 		List<Player> line = new List<Player>();
@@ -754,16 +755,16 @@ public class ExtraTests : LevelTest
 		StartLevel("Cologne Bonn", 1);
 		Run(() => Passengers().Count(p => p.IsDancing) == 2);
 		Player last = Clown.GetComponent<Polonaise>().GetLastDancer(), front = Passengers().Single(p => p.IsDancing && p != last);
-		Level.Players.PlayerClicked(front);
+		Tap(front);
 		Assert.True(last.IsSelected);
 		Assert.False(front.IsSelected);
-		Level.Players.TargetClicked(FreeTarget());
+		Tap(FreeTarget());
 		Assert.False(last.IsDancing);
 		Assert.True(last.IsPreOccupying && front.IsDancing);
 		Assert.True(Playing("polonaise_clap"));
-		Level.Players.PlayerClicked(front);
+		Tap(front);
 		Assert.True(front.IsSelected);
-		Level.Players.TargetClicked(FreeTarget());
+		Tap(FreeTarget());
 		Assert.False(front.IsDancing);
 		Assert.True(Playing("cologne") || Playing("cologne2"));
 	}
@@ -776,11 +777,11 @@ public class ExtraTests : LevelTest
 		StartLevel("Sylt", 2);
 		Player p = null;
 		Run(() => (p = Passengers().FirstOrDefault(x => x.HasGarbage && x.HasReachedEntry)) != null);
-		Send(p, () => Level.Players.TargetClicked(TargetOf(p)), () => p.State == Player.PlayerState.REACHED_PICKUP);
+		Send(p, () => Tap(TargetOf(p)), () => p.State == Player.PlayerState.REACHED_PICKUP);
 		Run(() => Bags().Any(p.IsWantedLuggage));
 		Run(5f);
 		Assert.False(p.IsCarryingBag);
-		Send(p, () => Level.Players.BinHit(Find("Bin").transform.position), () => !p.HasGarbage);
-		Send(p, () => Level.Players.TargetClicked(TargetOf(p)), () => p.IsCarryingBag);
+		Send(p, () => Tap(Extra("Bin")), () => !p.HasGarbage);
+		Send(p, () => Tap(TargetOf(p)), () => p.IsCarryingBag);
 	}
 }

@@ -45,7 +45,7 @@ public static class LevelScene
 			GameObject m = Prefab("Prefabs/Luggage/Models/" + model);
 			m.tag = "Luggage";
 			m.AddComponent<Renderer>();
-			m.AddComponent<BoxCollider>();
+			m.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
 			m.AddComponent<LuggageModel>().m_main = new[] { new Texture(), new Texture(), new Texture() };
 		}
 		foreach (string scene in Scenes)
@@ -112,6 +112,7 @@ public static class LevelScene
 		menu.m_cop = Add(anchor, "Cop");
 		foreach (GameObject button in new[] { menu.m_repair, menu.m_cop })
 		{
+			button.layer = 5;
 			button.AddComponent<BoxCollider>();
 			Add<UISprite>(button, "Background");
 			button.SetActive(false);
@@ -146,7 +147,10 @@ public static class LevelScene
 	{
 		GameObject player = Prefab("Prefabs/Player");
 		player.tag = "Player";
-		player.AddComponent<BoxCollider>();
+		// The body stands below the walker's point, which is at head height; the model hangs 1.9 below it.
+		BoxCollider body = player.AddComponent<BoxCollider>();
+		body.center = new Vector3(0f, -1f, 0f);
+		body.size = new Vector3(0.6f, 2f, 0.6f);
 		player.AddComponent<AIFollow>();
 		player.AddComponent<PatienceBar>();
 		player.AddComponent<Player>();
@@ -189,14 +193,19 @@ public static class LevelScene
 			At(markers, "Repairpoint_" + scene + "_" + n, x, 3.5f);
 			GameObject target = At(targets, "Target_" + n, x, 2.5f);
 			target.tag = "Target";
+			target.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 2f);
 			At(target, "Center", x, 2.5f);
 			At(target, "targetMarker", x, 2.5f);
 		}
 
-		GameObject cam = Add(Add(null, "CamPivot"), "Main Camera");
+		// The camera looks down at the hall from its pivot; the game turns it 45 degrees about the pivot as it starts.
+		GameObject pivot = Add(null, "CamPivot");
+		pivot.transform.position = new Vector3(5f, 25f, 0f);
+		GameObject cam = Add(pivot, "Main Camera");
 		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		cam.transform.localPosition = new Vector3(0f, 20f, -20f);
+		cam.AddComponent<Camera>().fieldOfView = 33.4f;
+		cam.transform.localPosition = new Vector3(0f, 0f, -20f);
+		cam.transform.localRotation = Quaternion.Euler(new Vector3(63f, 0f, 0f));
 		Add(cam, "Bottom");
 		Add(cam, "FullClose");
 		Add(null, "Luggage");
@@ -208,9 +217,10 @@ public static class LevelScene
 }
 
 /// <summary>
-/// A level test: the menu and level scenes registered, and the player's taps and Unity's trigger messages played
-/// as the level runs. Random draws repeat from test to test; under this seed no passenger of the levels played
-/// here needs an extra (a bin, a toilet, a drink, the info desk) before it can take its bags.
+/// A level test: the menu and level scenes registered, the player's taps raised at the screen where the level
+/// camera shows what is tapped, and Unity's trigger messages played as the level runs. Random draws repeat from
+/// test to test; under this seed no passenger of the levels played here needs an extra (a bin, a toilet, a drink,
+/// the info desk) before it can take its bags.
 /// </summary>
 public abstract class LevelTest : GameTest
 {
@@ -323,24 +333,49 @@ public abstract class LevelTest : GameTest
 		Play(() => Time.time >= end, seconds + 1f);
 	}
 
+	protected static Vector2 OnScreen(Vector3 position)
+	{
+		Vector3 at = Camera.main.WorldToScreenPoint(position);
+		return new Vector2(at.x, at.y);
+	}
+
+	/// <summary>Whether nothing stands before the object in the level camera's view.</summary>
+	protected static bool InSight(Component c)
+	{
+		RaycastHit hit;
+		return Physics.Raycast(Camera.main.ScreenPointToRay(OnScreen(c.transform.position)), out hit, 100f) && hit.collider.transform == c.transform;
+	}
+
+	/// <summary>Plays on until the object is in sight, and gives the place on the screen where it shows.</summary>
+	static Vector2 Sighted(Component c)
+	{
+		Play(() => InSight(c));
+		return OnScreen(c.transform.position);
+	}
+
+	/// <summary>The player's finger taps the object once it is in sight.</summary>
+	protected static void Tap(Component c) { FingerGestures.RaiseTap(Sighted(c)); }
+
+	protected static void DoubleTap(Component c) { FingerGestures.RaiseDoubleTap(Sighted(c)); }
+
 	/// <summary>Taps a passenger once it is in, taps the target before its flight's belt, and plays on until it left.</summary>
 	protected static void Serve(Player p)
 	{
 		Play(() => p.HasReachedEntry);
-		Level.Players.PlayerClicked(p);
-		Level.Players.TargetClicked(TargetOf(p));
+		Tap(p);
+		Tap(TargetOf(p));
 		Play(() => p == null || Level.IsPaused);
 	}
 
 	protected static bool ResultShown { get { return GameObject.Find("Result") != null; } }
 
-	/// <summary>Serves every passenger as each comes in, until the result screen shows.</summary>
+	/// <summary>Serves every passenger as each comes in and is in sight, until the result screen shows.</summary>
 	protected static void PlayLevel()
 	{
 		while (!ResultShown)
 		{
 			Player next = null;
-			Play(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving)) != null));
+			Play(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && InSight(p))) != null));
 			if (!ResultShown) Serve(next);
 		}
 	}

@@ -92,12 +92,12 @@ public class LevelTests : LevelTest
 		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
 		FlightLuggage wanted = p.Wanted[0];
 		int row = Level.Flights.GetAllFlights().IndexOf(p.MyFlight);
-		Level.Players.PlayerClicked(p);
+		Tap(p);
 		Assert.True(p.IsSelected);
 		Assert.Equal(new[] { wanted.Type.ToString().ToLower() + "." + (wanted.ColorIndex + 1), "empty", "empty" }, Menu.m_icons.Select(i => i.spriteName));
 
 		Target target = TargetOf(p);
-		Level.Players.TargetClicked(target);
+		Tap(target);
 		Assert.Null(GameObject.Find(target.name + "/targetMarker"));
 		float away = Vector3.Distance(p.transform.position, target.Center);
 		Play(1f);
@@ -124,6 +124,8 @@ public class LevelTests : LevelTest
 	[Fact]
 	public void A_passenger_left_waiting_runs_out_of_patience_after_100_seconds_counts_as_impatient_and_scores_nothing()
 	{
+		// Under this seed no one comes to stand on his spot and hide him.
+		UnityEngine.Random.seed = 3;
 		StartLevel("Sylt", 1);
 		Player p = null;
 		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
@@ -142,22 +144,22 @@ public class LevelTests : LevelTest
 		Play(() => Passengers().Count(x => x.HasReachedEntry) == 2);
 		Player first = Passengers()[0], second = Passengers()[1];
 		Target target = TargetOf(first);
-		Level.Players.PlayerClicked(first);
-		Level.Players.TargetClicked(target);
-		Level.Players.PlayerClicked(second);
+		Tap(first);
+		Tap(target);
+		Tap(second);
 		Assert.False(first.IsSelected);
 		Assert.True(second.IsSelected);
 		Play(() => !second.IsMoving);
 		Vector3 waiting = second.transform.position;
-		Level.Players.TargetClicked(target);
+		Tap(target);
 		Play(1f);
 		Assert.Equal(waiting, second.transform.position);
 
-		Level.Players.PlayerClicked(second);
+		Tap(second);
 		Assert.False(second.IsSelected);
 		Assert.Equal("empty", Menu.m_icons[0].spriteName);
 		Play(() => first.IsLeaving);
-		Level.Players.PlayerClicked(first);
+		Tap(first);
 		Assert.False(first.IsSelected);
 		Assert.Equal("empty", Menu.m_icons[0].spriteName);
 	}

@@ -1,5 +1,5 @@
-// Stand-ins for Unity's engine components and assets. There is no renderer, physics or audio here: each holds
-// the state the scripts set, and that is all.
+// Stand-ins for Unity's engine components and assets. There is no renderer, audio or physics simulation here:
+// each holds the state the scripts set, the camera projects onto the screen, and a ray finds the box colliders.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,17 +93,60 @@ namespace UnityEngine
 				return go == null ? null : go.GetComponent<Camera>();
 			}
 		}
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.rotation * Vector3.forward); }
-		// Nothing is drawn: every point is at the middle of the screen.
-		public Vector3 WorldToScreenPoint(Vector3 position) { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
+		// A perspective view through the camera onto the screen: fieldOfView is the vertical angle, as in Unity, and
+		// the screen's z is the distance in front of the camera.
+		float UnitsPerHalfHeight { get { return (float)Math.Tan(fieldOfView * Math.PI / 360.0); } }
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			float half = Screen.height / 2f, tan = UnitsPerHalfHeight;
+			Vector3 local = new Vector3((position.x - Screen.width / 2f) / half * tan, (position.y - half) / half * tan, 1f);
+			return new Ray(transform.position, (transform.rotation * local).normalized);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			float half = Screen.height / 2f, scale = half / (local.z * UnitsPerHalfHeight);
+			return new Vector3(Screen.width / 2f + local.x * scale, half + local.y * scale, local.z);
+		}
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
+
+		// Where a ray enters the collider, if it does within the distance.
+		internal virtual bool Hit(Ray ray, float distance, out float at) { at = 0f; return false; }
 	}
 
-	public class BoxCollider : Collider { }
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+
+		// The box stands in its object's position and scale, its sides along the world's axes.
+		internal override bool Hit(Ray ray, float distance, out float at)
+		{
+			Vector3 scale = transform.lossyScale;
+			Vector3 middle = transform.position + Vector3.Scale(center, scale), extent = Vector3.Scale(size, scale) * 0.5f;
+			float near = 0f, far = distance;
+			float[] o = { ray.origin.x - middle.x, ray.origin.y - middle.y, ray.origin.z - middle.z };
+			float[] d = { ray.direction.x, ray.direction.y, ray.direction.z };
+			float[] e = { Math.Abs(extent.x), Math.Abs(extent.y), Math.Abs(extent.z) };
+			for (int i = 0; i < 3; i++)
+			{
+				if (d[i] == 0f)
+				{
+					if (Math.Abs(o[i]) > e[i]) { at = 0f; return false; }
+					continue;
+				}
+				float t1 = (-e[i] - o[i]) / d[i], t2 = (e[i] - o[i]) / d[i];
+				near = Math.Max(near, Math.Min(t1, t2));
+				far = Math.Min(far, Math.Max(t1, t2));
+			}
+			at = near;
+			return near <= far;
+		}
+	}
 
 	public class Renderer : Component
 	{
@@ -147,18 +190,34 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Collider collider { get { return null; } }
+		internal Collider m_collider;
+		public Collider collider { get { return m_collider; } }
 	}
 
-	// There is no physics world: a ray hits nothing.
+	// Rays only: a ray hits the nearest enabled collider of an active object on a layer the mask takes. Triggers are
+	// not fired here.
 	public sealed class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, ~(1 << 2)); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			float nearest = distance, at;
+			foreach (GameObject go in Engine.s_objects)
+			{
+				if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+				foreach (Component c in go.m_components)
+				{
+					Collider box = c as Collider;
+					if ((object)box != null && box.enabled && !box.m_destroyed && box.Hit(ray, nearest, out at))
+					{
+						nearest = at;
+						hitInfo.m_collider = box;
+					}
+				}
+			}
+			return (object)hitInfo.m_collider != null;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray, out hitInfo, distance); }
 	}
 
 	public class GUI
