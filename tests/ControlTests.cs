@@ -169,8 +169,7 @@ public class ControlTests : HallTest
 	public void A_tap_on_the_empty_floor_selects_no_one_and_leaves_the_selected_passenger_where_he_is()
 	{
 		StartLevel("Sylt", 1);
-		Player p = null;
-		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		Player p = FirstIn();
 		Tap(p);
 		Play(() => !p.IsMoving);
 		Vector3 at = p.transform.position;
@@ -184,8 +183,7 @@ public class ControlTests : HallTest
 	public void A_double_tap_on_a_passenger_sent_to_his_belt_sends_him_back_to_wait_and_frees_the_target()
 	{
 		StartLevel("Sylt", 1);
-		Player p = null;
-		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		Player p = FirstIn();
 		Tap(p);
 		Tap(TargetOf(p));
 		Play(0.5f);

@@ -225,14 +225,19 @@ public class ExtraTests : LevelTest
 	/// <summary>Serves every passenger as each comes in and is in sight (first sending him where given), until the result screen shows and the counters are saved.</summary>
 	static void Finish(Action<Player> first = null)
 	{
-		while (!ResultShown)
+		for (Player next = Next(); next != null; next = Next())
 		{
-			Player next = null;
-			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag && InSight(p))) != null));
-			if (ResultShown) break;
 			if (first != null) first(next);
 			Deliver(next);
 		}
+	}
+
+	/// <summary>Plays on until a passenger in sight waits to be served, or the result screen shows (then null).</summary>
+	static Player Next()
+	{
+		Player next = null;
+		Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag && InSight(p))) != null));
+		return ResultShown ? null : next;
 	}
 
 	static int Saved(string counter) { return PlayerPrefs.GetInt("m_" + counter + "counter", 0); }
@@ -696,11 +701,8 @@ public class ExtraTests : LevelTest
 		// The rest leave by the normal exit: each smuggler let through multiplies his points, 2 times, then 3, until
 		// one is busted and loses 100 points times 1, then 1.5, then 2.
 		List<string> outcomes = new List<string>();
-		while (!ResultShown)
+		for (Player next = Next(); next != null; next = Next())
 		{
-			Player next = null;
-			Run(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && !p.DutyLeaving && !p.IsCarryingBag && InSight(p))) != null));
-			if (ResultShown) break;
 			before = Points;
 			Send(next, () => Tap(TargetOf(next)), () => next.IsCarryingBag);
 			score = next.Score;

@@ -273,6 +273,14 @@ public abstract class LevelTest : GameTest
 		return new List<Player>((List<Player>)players.GetValue(Level.Players) ?? new List<Player>());
 	}
 
+	/// <summary>Plays on until a passenger has come in through the entry, and gives the first.</summary>
+	protected static Player FirstIn()
+	{
+		Player p = null;
+		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		return p;
+	}
+
 	protected static Luggage[] Bags() { return Find("Luggage").GetComponentsInChildren<Luggage>(); }
 
 	protected static Target TargetOf(Player p) { return Find("Targetzones/Target_" + p.MyFlight.AssignedBelt.Name.Split('_')[1]).GetComponent<Target>(); }

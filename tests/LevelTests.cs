@@ -88,8 +88,7 @@ public class LevelTests : LevelTest
 	public void A_tapped_passenger_shows_its_bag_walks_to_the_tapped_target_takes_its_bag_and_leaves_adding_its_score()
 	{
 		StartLevel("Sylt", 1);
-		Player p = null;
-		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		Player p = FirstIn();
 		FlightLuggage wanted = p.Wanted[0];
 		int row = Level.Flights.GetAllFlights().IndexOf(p.MyFlight);
 		Tap(p);
@@ -127,8 +126,7 @@ public class LevelTests : LevelTest
 		// Under this seed no one comes to stand on his spot and hide him.
 		UnityEngine.Random.seed = 3;
 		StartLevel("Sylt", 1);
-		Player p = null;
-		Play(() => (p = Passengers().FirstOrDefault(x => x.HasReachedEntry)) != null);
+		Player p = FirstIn();
 		float entered = Time.time;
 		Play(() => Goal.HaveNumber == 1);
 		Assert.InRange(Time.time - entered, 99f, 101f);
