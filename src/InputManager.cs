@@ -230,6 +230,9 @@ public class InputManager : MonoBehaviour {
 		m_levelcam.transform.localPosition = m_camstart;
 		m_camrotated = 45f;
 		m_levelcam.fieldOfView = 33.4f;
+		CalculateCamfactor ();
+		CalculateX (m_camrotated);
+		CalculateZ (m_camrotated);
 	}
 
 	private void AdjustCamera () {

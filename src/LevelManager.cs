@@ -118,9 +118,8 @@ public class LevelManager : MonoBehaviour
 
 		m_flightmanager.CreateFlights();
 		
-		// Integer division: beltspeed is divided by 10 and any remainder is dropped before 1 is
-		// added, so beltspeed 15 gives 1 + 1 = 2 and any beltspeed from 0 to 9 gives 1.
-		m_luggagemanager.SetBeltSpeed(1 + actuallevel.beltspeed / 10);
+		// beltspeed 10 gives a belt speed of 2, and 15 gives 2.5.
+		m_luggagemanager.SetBeltSpeed(1 + actuallevel.beltspeed / 10f);
 		
 		m_eventmanager.Initialize();
 		
@@ -240,6 +239,7 @@ public class LevelManager : MonoBehaviour
 		IsExiting = true;
 		GlobalManager.GetSoundManager.StopAtmo();
 		GlobalManager.GetSoundManager.UnloadSFXFiles();
+		GlobalManager.GetGameProgress.ResetScore();
 		DestroyLevel();
 		GlobalManager.GetGameProgress.Save();
 		GlobalManager.EndLevel();

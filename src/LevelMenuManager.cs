@@ -520,9 +520,9 @@ public class LevelMenuManager : MonoBehaviour {
 			m_flightcount.text = GlobalManager.GetSavemanager.GetLevelFlightCount().ToString();
 			m_burnoutcount.text = g.HaveNumber.ToString() + "/" + g.ShouldNumber.ToString();
 			
-			// Greys out airplanes from the end, one for each counted goal point, up to all of them
-			// at 3. A value of 0, or above 3, leaves the sprites as they are.
-			switch(g.HaveNumber){
+			// Greys out airplanes from the end, one for each counted goal point, all of them from
+			// 3 impatient passengers on. A score of 0, or above 3, leaves the sprites as they are.
+			switch(g.Type == LevelProgressManager.GoalType.PERSONS_IMPATIENT ? Math.Min(g.HaveNumber, 3) : g.HaveNumber){
 			case 1:
 				m_airplanes[2].spriteName = "airplane-greyed";
 				break;
@@ -645,12 +645,11 @@ public class LevelMenuManager : MonoBehaviour {
 		// Update is called once per frame
 		void Update () {			
 			if(m_animationstarted){
-				// Stops once the count reaches or passes the target. The last shown value can
-				// overshoot slightly because of the deltaTime step.
+				// Stops once the count reaches the target; the last step ends on it.
 				if(m_currentscore >= m_achievedscore){
 					m_animationstarted = false;
 				}else{
-					m_currentscore += (m_animationfactor * Time.deltaTime);
+					m_currentscore = Math.Min(m_currentscore + m_animationfactor * Time.deltaTime, m_achievedscore);
 					ScoreLabel.text = Convert.ToInt32(Mathf.Round(m_currentscore)).ToString();
 				}
 			}

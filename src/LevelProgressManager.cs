@@ -70,11 +70,13 @@ public class LevelProgressManager : MonoBehaviour {
 	}
 	
 	public void AddImpatientPerson(){
-		m_currentgoal.HaveNumber++;
+		if(m_currentgoal.Type == GoalType.PERSONS_IMPATIENT)
+			m_currentgoal.HaveNumber++;
 	}
 	
 	public void RemoveImpatientPerson(){
-		m_currentgoal.HaveNumber--;
+		if(m_currentgoal.Type == GoalType.PERSONS_IMPATIENT)
+			m_currentgoal.HaveNumber--;
 	}
 	
 	private bool CalculateImpatientPersons(){

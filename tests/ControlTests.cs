@@ -135,7 +135,7 @@ public class ControlTests : HallTest
 	}
 
 	[Fact]
-	public void Pinching_zooms_between_10_and_33_4_degrees_but_not_while_paused_and_the_camera_button_undoes_zoom_and_turn()
+	public void Pinching_zooms_between_10_and_33_4_degrees_but_not_while_paused_and_the_camera_button_undoes_zoom_and_turn_and_their_bounds()
 	{
 		StartLevel("Sylt", 1);
 		Camera cam = Camera.main;
@@ -163,6 +163,14 @@ public class ControlTests : HallTest
 		Assert.Equal(at, cam.transform.localPosition);
 		Assert.Equal(turn, cam.transform.localRotation);
 		Assert.Equal(33.4f, cam.fieldOfView);
+
+		// A drag of a frame then moves the camera only by that frame's step.
+		Vector2 on = OnScreen(Find("Targetzones/Target_1").transform.position);
+		FingerGestures.RaiseDragBegin(on, on);
+		FingerGestures.RaiseDragMove(on, new Vector2(2f, 0f));
+		Engine.Tick();
+		FingerGestures.RaiseDragEnd(on);
+		Assert.InRange(Vector3.Distance(at, cam.transform.localPosition), 0.1f, 0.2f);
 	}
 
 	[Fact]

@@ -363,7 +363,6 @@ public class ExtraTests : LevelTest
 	public void A_passenger_with_two_bags_takes_a_cart_at_the_station_and_loads_both_on_it_and_one_with_a_bag_gets_none()
 	{
 		Unlock("level_1_0");
-		UnityEngine.Random.seed = 1;
 		StartLevel("Princess Juliana", 1);
 		Player p = NeedMet("Cartstation", x => x.NeedsCart && !x.HasCart, () => Tap(Extra("Cartstation")));
 		Run(0.1f);

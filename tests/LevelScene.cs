@@ -246,6 +246,12 @@ public abstract class LevelTest : GameTest
 		foreach (TutorialType t in Enum.GetValues(typeof(TutorialType)))
 			PlayerPrefs.SetInt(t.ToString().ToLower(), unseen.Contains(t) ? 0 : 1);
 		BootMenu();
+		TapAirport(airport);
+	}
+
+	/// <summary>Shows the airport menu and taps the airport.</summary>
+	protected static void TapAirport(string airport)
+	{
 		Show("AirportMenu");
 		Find("AirportGrid").GetComponentsInChildren<UILabel>().First(l => l.text == airport).transform.parent.gameObject.SendMessage("OnClick");
 	}
@@ -254,6 +260,12 @@ public abstract class LevelTest : GameTest
 	protected static void StartLevel(string airport, int level, params TutorialType[] unseen)
 	{
 		OpenAirport(airport, unseen);
+		TapLevel(level);
+	}
+
+	/// <summary>Taps the level (from 1) in the airport's level selection, and plays on until it is up.</summary>
+	protected static void TapLevel(int level)
+	{
 		Find("LevelSelectionGrid").GetComponentsInChildren<UIButtonAirport>().First(b => b.Id == level).gameObject.SendMessage("OnClick");
 		WaitForLevel();
 	}
@@ -377,14 +389,16 @@ public abstract class LevelTest : GameTest
 
 	protected static bool ResultShown { get { return GameObject.Find("Result") != null; } }
 
-	/// <summary>Serves every passenger as each comes in and is in sight, until the result screen shows.</summary>
-	protected static void PlayLevel()
+	/// <summary>Serves every passenger as each comes in and is in sight (then doing what is given), until the result screen shows.</summary>
+	protected static void PlayLevel(Action served = null)
 	{
 		while (!ResultShown)
 		{
 			Player next = null;
 			Play(() => ResultShown || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => !p.IsLeaving && InSight(p))) != null));
-			if (!ResultShown) Serve(next);
+			if (ResultShown) break;
+			Serve(next);
+			if (served != null) served();
 		}
 	}
 }

@@ -163,7 +163,7 @@ public class LevelTests : LevelTest
 	}
 
 	[Fact]
-	public void As_many_impatient_passengers_as_the_goal_lose_and_pause_the_level_and_fewer_win_and_open_the_next_level()
+	public void As_many_impatient_passengers_as_the_goal_or_more_lose_grey_all_airplanes_and_pause_the_level_and_fewer_win_and_open_the_next_level()
 	{
 		StartLevel("Sylt", 1);
 		Play(() => Goal.HaveNumber == 4);
@@ -171,6 +171,7 @@ public class LevelTests : LevelTest
 		Assert.NotNull(Find("Lost"));
 		Assert.Null(GameObject.Find("Won"));
 		Assert.Equal("4/3", Shown("Impatient"));
+		Assert.All(Menu.m_airplanes, plane => Assert.Equal("airplane-greyed", plane.spriteName));
 		Assert.True(Level.IsPaused);
 		Player waiting = Passengers()[0];
 		Vector3 at = waiting.transform.position;
@@ -195,7 +196,7 @@ public class LevelTests : LevelTest
 	}
 
 	[Fact]
-	public void A_score_above_the_goal_wins_and_one_not_above_it_loses_and_pauses_the_level()
+	public void A_score_above_the_goal_wins_and_one_not_above_it_loses_and_pauses_the_level_counting_no_impatient_passenger_into_it()
 	{
 		PlayerPrefs.SetInt("level_0_0", 1);
 		StartLevel("Sylt", 2);
@@ -213,6 +214,7 @@ public class LevelTests : LevelTest
 		PlayLevel();
 		Assert.NotNull(Find("Lost"));
 		Assert.Equal("0", Shown("Points"));
+		Assert.Equal("0/150", Shown("Impatient"));
 		Assert.True(Level.IsPaused);
 	}
 
@@ -233,6 +235,25 @@ public class LevelTests : LevelTest
 		Assert.Equal("0", Menu.ScoreLabel.text);
 	}
 
+	[Fact]
+	public void The_score_label_counts_up_to_each_new_score_and_stops_on_it()
+	{
+		StartLevel("Sylt", 1);
+		PlayLevel(() =>
+		{
+			Play(1.5f);
+			Assert.Equal(GlobalManager.GetGameProgress.Score.ToString(), Menu.ScoreLabel.text);
+		});
+	}
+
+	[Fact]
+	public void A_level_with_belt_speed_15_runs_its_belts_at_2_5()
+	{
+		PlayerPrefs.SetInt("level_2_0", 1);
+		StartLevel("Phi Phi Island", 1);
+		Assert.All(Level.Luggage.Belts, b => Assert.Equal(2.5f, b.Speed));
+	}
+
 	static void WaitForMenu()
 	{
 		Play(() => Application.loadedLevelName == "menu" && GlobalManager.GetMenu != null && GlobalManager.GetMenu.m_initialized);
@@ -247,6 +268,19 @@ public class LevelTests : LevelTest
 		Press("BackToMenu");
 		WaitForMenu();
 		Assert.Null(GameObject.Find("LoadingScreen"));
+	}
+
+	[Fact]
+	public void A_level_started_from_the_menu_after_another_was_left_starts_from_zero_points()
+	{
+		StartLevel("Sylt", 1);
+		Serve(FirstIn());
+		Assert.True(GlobalManager.GetGameProgress.Score > 0);
+		Press("BackToMenu");
+		WaitForMenu();
+		TapAirport("Sylt");
+		TapLevel(1);
+		Assert.Equal(0, GlobalManager.GetGameProgress.Score);
 	}
 
 	[Fact]
