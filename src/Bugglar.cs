@@ -58,9 +58,9 @@ public class Bugglar : MonoBehaviour {
         }
 
         if(!m_hasreachedtarget){
-            if(!m_hastarget){
+            if(!m_hastarget || m_target==null){
                 // Any traveller can be picked; no busy-state check is made, unlike the other
-                // visitors.
+                // visitors. One who has left by now is replaced by another.
                 m_target = GlobalManager.GetLevel.Players.GetRandomPlayer();
                 if(m_target!=null){
                     m_hastarget = true;

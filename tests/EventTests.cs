@@ -179,6 +179,24 @@ public class EventTests : HallTest
 	}
 
 	[Fact]
+	public void A_burglar_whose_passenger_left_before_he_reached_him_robs_another()
+	{
+		// The player sends each passenger to his free belt as he comes in. Under this seed the burglar first heads
+		// for one on his way out, who leaves before he is reached.
+		UnityEngine.Random.seed = 43;
+		StartSavonlinna();
+		while (!Menu.m_cop.activeSelf)
+		{
+			Player next = null;
+			Walk(() => Menu.m_cop.activeSelf || (!Level.IsPaused && (next = Passengers().FirstOrDefault(p => p.HasReachedEntry && !p.IsLeaving
+				&& !p.IsPreOccupying && !p.IsCarryingBag && !TargetOf(p).PreOccupied && InSight(p))) != null), 60f);
+			if (next == null) break;
+			Tap(next);
+			Tap(TargetOf(next));
+		}
+	}
+
+	[Fact]
 	public void After_a_burglar_got_away_the_levels_next_event_comes()
 	{
 		UnityEngine.Random.seed = 3;
