@@ -175,11 +175,11 @@ public class Player : MonoBehaviour {
 	
 	void Update () {
 		// While leaving, the passenger is redirected to the exit whenever its target differs from
-		// the exit in both x and z. A redirected passenger also triggers ExitBuilding again.
+		// the exit in both x and z. He was finished as he left, so he is only sent on.
 		if(m_isleaving) {
 			if(CurrentTarget.x != GlobalManager.GetLevel.LevelExit.x &&
 					CurrentTarget.z != GlobalManager.GetLevel.LevelExit.z) {
-				ExitBuilding();
+				SetTarget(m_exitpoint);
 			}
 		}
 		
@@ -228,7 +228,7 @@ public class Player : MonoBehaviour {
 			
 			CalculateScore();
 			// The impatient-person count is only added once, because m_patiencelost then blocks
-			// this whole block until ResetPatience clears it.
+			// this whole block until ResetPatience clears it and takes him off the count.
 			if(m_patience <= 0f) {
 					m_patiencelost = true;				
 					GlobalManager.GetGameProgress.AddImpatientPerson();
@@ -304,6 +304,8 @@ public class Player : MonoBehaviour {
 	}
 	
 	void ResetPatience() {
+		// A passenger counted as impatient is taken off the count, as his patience is refreshed.
+		if(m_patiencelost) GlobalManager.GetGameProgress.RemoveImpatientPerson();
 		m_patiencecounter = 0d;
 		m_patiencelost = false;
 	}

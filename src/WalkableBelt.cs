@@ -38,9 +38,9 @@ public class WalkableBelt : MonoBehaviour {
 					foreach (AnimationState state in a)
 					{
 						// The animation is offset to animcorrector and runs at the named belt's
-						// speed so the rider keeps pace with the bags.
+						// speed, times the game speed as the belt's, so the rider keeps pace with the bags.
 						state.time=animcorrector;
-						state.speed=GlobalManager.GetLevel.Luggage.GetBeltSpeedFromName(BeltName);
+						state.speed=GlobalManager.GetLevel.Luggage.GetBeltSpeedFromName(BeltName)*GlobalManager.GetLevel.GlobalSpeed;
 					} 
 					RealLocator=InstantiatedLocator.GetComponent<Luggage>().m_locator;
 					p.WalkOnBelt(RealLocator,ycorrector);

@@ -8,8 +8,10 @@ using static MenuScene;
 /// <summary>
 /// The extras of the level scenes, each where the level data or the level scripts look for it, with its script,
 /// its collider and the name, tag and fields its script reads; the visitors' prefabs (the card seller, the clown,
-/// the doctor, the driver) with their models, and the carts, the joker bag and the music of the extras. Art is blank.
-/// Arrivals at an extra are sent as Unity's physics would: a passenger (or the clown) coming within a unit enters it.
+/// the doctor, the driver) with their models, and the carts, the joker bag, the carnival wagon and the music of the
+/// extras; in Cologne the area the hall lines up in for the wagon, and the door openers it drives through. Art is blank.
+/// Arrivals at an extra are sent as Unity's physics would: a passenger (or the clown, or the wagon) coming within a unit
+/// enters it.
 /// </summary>
 public static class ExtraScene
 {
@@ -33,6 +35,15 @@ public static class ExtraScene
 		joker.AddComponent<Animation>()["move"].speed = 1f;
 		joker.AddComponent<SpecialBag>();
 		foreach (string sign in new[] { "Dollarsign", "bla" }) Prefab("Prefabs/Elements/" + sign);
+		// The carnival wagon drives in along the doors' line, through the entrance and then the exit.
+		GameObject wagon = Prefab("Prefabs/Elements/prinzenwagen");
+		wagon.tag = "Wagon";
+		wagon.transform.position = new Vector3(-2f, 2f, -5f);
+		wagon.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
+		wagon.AddComponent<BoxCollider>();
+		wagon.AddComponent<Wagon>().Shots = new ParticleSystem[0];
+		foreach (string clip in new[] { "karnevalswagen3", "karnevalswagen4" })
+			Engine.RegisterAsset("Music/" + clip, new AudioClip());
 		LevelScene.Extras = Build;
 	}
 
@@ -136,7 +147,21 @@ public static class ExtraScene
 			Extra<Exit>(Gate("Customs", 2.15f, -2.65f, false, GameObject.Find("Level/Worldmarkers/Exit")).gameObject, LevelExtra.Extra.DUTY);
 			Extra<Exit>(Gate("DutyCustoms", -3f, -3.5f, true, dutyexit).gameObject, LevelExtra.Extra.DUTY);
 		}
-		if (scene == "cologne") Gate("ExitGate", 3f, -5f, false, GameObject.Find("Level/Worldmarkers/Exit"));
+		if (scene == "cologne")
+		{
+			Gate("ExitGate", 3f, -5f, false, GameObject.Find("Level/Worldmarkers/Exit"));
+			GameObject spalier = Add(null, "SpalierArea");
+			spalier.transform.position = new Vector3(-4f, 0f, -1f);
+			spalier.transform.localScale = new Vector3(0.3f, 1f, 0.3f);
+			spalier.AddComponent<Spalier>();
+			foreach (bool exit in new[] { false, true })
+			{
+				GameObject opener = Add(null, exit ? "ExitOpener" : "EntryOpener");
+				opener.transform.position = new Vector3(exit ? 3f : 0f, 0f, -5f);
+				opener.AddComponent<DoorOpener>().IsExit = exit;
+				Zones.Add(opener);
+			}
+		}
 	}
 }
 
@@ -167,8 +192,9 @@ public class ExtraTests : LevelTest
 		if (GlobalManager.GetInstance == null || Level == null || Level.Players == null) return;
 		List<GameObject> movers = Passengers().Select(p => p.gameObject).ToList();
 		if (Clown != null) movers.Add(Clown);
+		if (GameObject.Find("prinzenwagen(Clone)") != null) movers.Add(GameObject.Find("prinzenwagen(Clone)"));
 		Cross(movers, ExtraScene.Zones.Where(z => z != null && z.activeInHierarchy).ToArray(),
-			zone => zone.GetComponent<Exit>() != null || zone.GetComponent<Infostation>() != null);
+			zone => zone.GetComponent<Exit>() != null || zone.GetComponent<Infostation>() != null || zone.GetComponent<DoorOpener>() != null);
 	}
 
 	static LevelExtra Extra(string name) { return Find(name).GetComponent<LevelExtra>(); }
@@ -607,7 +633,7 @@ public class ExtraTests : LevelTest
 	}
 
 	[Fact]
-	public void The_diva_sent_to_the_walkable_belt_rides_it_at_the_belts_speed_to_its_end_and_goes_back_to_wait_and_no_one_else_is_sent_or_rides()
+	public void The_diva_sent_to_the_walkable_belt_rides_it_at_the_belts_speed_sped_up_too_to_its_end_and_goes_back_to_wait_and_no_one_else_is_sent_or_rides()
 	{
 		Unlock("level_1_0");
 		UnityEngine.Random.seed = 13;
@@ -622,6 +648,7 @@ public class ExtraTests : LevelTest
 		Assert.True(Waiting(other) && !other.IsWalkingOnBelt);
 		Assert.False(stars.activeSelf);
 
+		Menu.gameObject.SendMessage("Speedup");
 		Send(diva, () => Tap(Extra("BeltEntry")), () => diva.IsWalkingOnBelt);
 		Assert.True(stars.activeSelf);
 		Assert.False(diva.IsSelected);
@@ -753,6 +780,7 @@ public class ExtraTests : LevelTest
 	public void A_tap_on_a_dancer_selects_the_last_in_the_line_and_the_last_sent_on_leaves_it_until_none_dance_and_the_music_of_Cologne_returns()
 	{
 		Unlock("airport_5");
+		UnityEngine.Random.seed = 1;
 		StartLevel("Cologne Bonn", 1);
 		Run(() => Passengers().Count(p => p.IsDancing) == 2);
 		Player last = Clown.GetComponent<Polonaise>().GetLastDancer(), front = Passengers().Single(p => p.IsDancing && p != last);
@@ -784,5 +812,58 @@ public class ExtraTests : LevelTest
 		Assert.False(p.IsCarryingBag);
 		Send(p, () => Tap(Extra("Bin")), () => !p.HasGarbage);
 		Send(p, () => Tap(TargetOf(p)), () => p.IsCarryingBag);
+	}
+
+	static LevelProgressManager.Goal Goal { get { return GlobalManager.GetGameProgress.CurrentGoal; } }
+
+	/// <summary>Plays on until the joker bag lies on a belt, and gives it.</summary>
+	static GameObject JokerBag()
+	{
+		GameObject bag = null;
+		Run(() => (bag = GameObject.Find("specialbag(Clone)")) != null);
+		return bag;
+	}
+
+	/// <summary>Taps the joker bag, and plays on until the carnival wagon has driven through both doors.</summary>
+	static void Carnival(GameObject bag)
+	{
+		Tap(bag.transform);
+		Run(() => bag == null);
+	}
+
+	[Fact]
+	public void The_end_of_the_joker_event_refreshes_the_patience_of_those_who_had_lost_it_and_takes_them_off_the_impatient_count()
+	{
+		Unlock("airport_5");
+		StartLevel("Cologne Bonn", 1);
+		GameObject bag = JokerBag();
+		Run(() => Goal.HaveNumber > 0);
+		Carnival(bag);
+		Assert.Equal(0, Goal.HaveNumber);
+	}
+
+	[Fact]
+	public void A_passenger_leaving_as_the_joker_event_ends_walks_on_out_and_his_flight_ends_with_its_last_passenger()
+	{
+		Unlock("airport_5");
+		StartLevel("Cologne Bonn", 1);
+		GameObject bag = JokerBag();
+		Player first = Next();
+		Flight flight = first.MyFlight;
+		Meet(first);
+		Send(first, () => Tap(TargetOf(first)), () => first.IsPreOccupying);
+		Carnival(bag);
+		Assert.True(first != null && first.IsLeaving);
+		Run(() => first == null);
+
+		// The others lose patience, so the flight's end loses the level.
+		Run(() => Goal.HaveNumber >= 3);
+		foreach (Player p in Passengers().Where(p => p.MyFlight == flight))
+		{
+			Assert.False(Level.IsPaused);
+			Deliver(p);
+		}
+		Run(() => ResultShown);
+		Assert.NotNull(Find("Lost"));
 	}
 }
