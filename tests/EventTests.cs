@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static MenuScene;
@@ -59,8 +58,6 @@ public abstract class HallTest : LevelTest
 		StartLevel("Savonlinna", 1, unseen);
 	}
 
-	protected static void Press(string button) { Menu.gameObject.SendMessage(button); }
-
 	protected static GameObject Burglar { get { return GameObject.Find("bugglar(Clone)"); } }
 	protected static GameObject Engineer { get { return GameObject.Find("engineer(Clone)"); } }
 	protected static GameObject Cop { get { return GameObject.Find("cop(Clone)"); } }
@@ -81,9 +78,6 @@ public abstract class HallTest : LevelTest
 
 public class EventTests : HallTest
 {
-	/// <summary>The patience shown on a passenger's bar.</summary>
-	static float Bar(Player p) { return (float)typeof(PatienceBar).GetField("m_progress", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p.GetComponent<PatienceBar>()); }
-
 	/// <summary>Whether a button's background goes off and on again within a second and a half.</summary>
 	static bool Blinks(GameObject button)
 	{

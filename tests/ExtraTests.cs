@@ -192,7 +192,8 @@ public class ExtraTests : LevelTest
 		if (GlobalManager.GetInstance == null || Level == null || Level.Players == null) return;
 		List<GameObject> movers = Passengers().Select(p => p.gameObject).ToList();
 		if (Clown != null) movers.Add(Clown);
-		if (GameObject.Find("prinzenwagen(Clone)") != null) movers.Add(GameObject.Find("prinzenwagen(Clone)"));
+		GameObject wagon = GameObject.Find("prinzenwagen(Clone)");
+		if (wagon != null) movers.Add(wagon);
 		Cross(movers, ExtraScene.Zones.Where(z => z != null && z.activeInHierarchy).ToArray(),
 			zone => zone.GetComponent<Exit>() != null || zone.GetComponent<Infostation>() != null || zone.GetComponent<DoorOpener>() != null);
 	}
@@ -286,11 +287,7 @@ public class ExtraTests : LevelTest
 
 	static float Apart(Component a, Component b) { return Flat(a.transform.position, b.transform.position); }
 
-	static AudioSource Music { get { return Find("GlobalManager").GetComponentsInChildren<AudioSource>(true)[0]; } }
-
 	static bool Playing(string clip) { return Music.isPlaying && Music.clip.name == clip; }
-
-	static float Bar(Player p) { return (float)typeof(PatienceBar).GetField("m_progress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(p.GetComponent<PatienceBar>()); }
 
 	/// <summary>How much of its patience a passenger loses a second, over the next seconds.</summary>
 	static float Loss(Player p, float seconds = 5f)
@@ -584,7 +581,7 @@ public class ExtraTests : LevelTest
 		StartLevel("Princess Juliana", 1);
 		AIFollow seller = Find("amex(Clone)").GetComponent<AIFollow>();
 		float walk = seller.speed;
-		Menu.gameObject.SendMessage("Speedup");
+		Press("Speedup");
 		Assert.Equal(2 * walk, seller.speed);
 
 		Restart();
@@ -592,7 +589,7 @@ public class ExtraTests : LevelTest
 		StartLevel("Cologne Bonn", 1);
 		AIFollow clown = Clown.GetComponent<AIFollow>();
 		walk = clown.speed;
-		Menu.gameObject.SendMessage("Speedup");
+		Press("Speedup");
 		Assert.Equal(2 * walk, clown.speed);
 	}
 
@@ -648,7 +645,7 @@ public class ExtraTests : LevelTest
 		Assert.True(Waiting(other) && !other.IsWalkingOnBelt);
 		Assert.False(stars.activeSelf);
 
-		Menu.gameObject.SendMessage("Speedup");
+		Press("Speedup");
 		Send(diva, () => Tap(Extra("BeltEntry")), () => diva.IsWalkingOnBelt);
 		Assert.True(stars.activeSelf);
 		Assert.False(diva.IsSelected);
@@ -813,8 +810,6 @@ public class ExtraTests : LevelTest
 		Send(p, () => Tap(Extra("Bin")), () => !p.HasGarbage);
 		Send(p, () => Tap(TargetOf(p)), () => p.IsCarryingBag);
 	}
-
-	static LevelProgressManager.Goal Goal { get { return GlobalManager.GetGameProgress.CurrentGoal; } }
 
 	/// <summary>Plays on until the joker bag lies on a belt, and gives it.</summary>
 	static GameObject JokerBag()

@@ -240,6 +240,16 @@ public abstract class LevelTest : GameTest
 	protected static LevelManager Level { get { return GlobalManager.GetLevel; } }
 	protected static LevelMenuManager Menu { get { return GlobalManager.GetLevel.LevelMenu; } }
 
+	protected static LevelProgressManager.Goal Goal { get { return GlobalManager.GetGameProgress.CurrentGoal; } }
+
+	protected static AudioSource Music { get { return Find("GlobalManager").GetComponentsInChildren<AudioSource>(true)[0]; } }
+
+	/// <summary>The patience shown on a passenger's bar.</summary>
+	protected static float Bar(Player p) { return (float)typeof(PatienceBar).GetField("m_progress", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p.GetComponent<PatienceBar>()); }
+
+	/// <summary>Presses a button of the level menu.</summary>
+	protected static void Press(string button) { Menu.gameObject.SendMessage(button); }
+
 	/// <summary>Boots the menu, shows the airport menu and taps the airport; the player has seen every tutorial but the given ones.</summary>
 	protected static void OpenAirport(string airport, params TutorialType[] unseen)
 	{

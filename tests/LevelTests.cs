@@ -12,12 +12,6 @@ public class LevelTests : LevelTest
 
 	static string Shown(string label) { return Find(label).GetComponent<UILabel>().text; }
 
-	static AudioSource Music { get { return Find("GlobalManager").GetComponentsInChildren<AudioSource>(true)[0]; } }
-
-	static LevelProgressManager.Goal Goal { get { return GlobalManager.GetGameProgress.CurrentGoal; } }
-
-	static void Press(string button) { Menu.gameObject.SendMessage(button); }
-
 	[Fact]
 	public void A_level_started_from_the_menu_comes_up_with_its_doors_belts_flight_panel_goal_and_music()
 	{
