@@ -17,6 +17,7 @@ public class Belt : MonoBehaviour
 	private float m_speed;
 	private string m_name;
 	private bool m_ispaused;
+	private bool m_jokerstopped;
 	private string m_animname = string.Empty;
 	private Transform m_repairpoint;
 	private RepairLight m_repairlight;
@@ -45,11 +46,13 @@ public class Belt : MonoBehaviour
 	
 	void OnJokerEventStarted()
 	{
+		m_jokerstopped = true;
 		StopBelt();	
 	}
 	
 	void OnJokerEventStopped()
 	{
+		m_jokerstopped = false;
 		StartBelt();
 	}
 	
@@ -66,12 +69,12 @@ public class Belt : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Reapplies the stored speed, so the new global factor takes effect. A jammed belt stays
-	/// stopped.
+	/// Reapplies the stored speed, so the new global factor takes effect. A stopped belt (jammed,
+	/// paused, emptied or stopped for the joker event) stays stopped.
 	/// </summary>
 	void OnGlobalSpeedChange(float speed)
 	{
-		if(!IsJammed)
+		if(!IsJammed && gameObject.animation[m_animname].speed != 0f)
 		{
 			SetSpeed(m_speed);	
 		}
@@ -140,7 +143,11 @@ public class Belt : MonoBehaviour
 	
 	public void StartBelt()
 	{
-		SetSpeed(m_speed);	
+		// A jammed or paused belt, or one stopped for the joker event, stays stopped.
+		if(!m_jammed && !m_ispaused && !m_jokerstopped)
+		{
+			SetSpeed(m_speed);	
+		}
 	}
 	
 	private void StartBeltFirstTime()
@@ -152,11 +159,13 @@ public class Belt : MonoBehaviour
 	
 	public void RegisterLuggage(Luggage luggage)
 	{
-		// Uses the same formula as SetSpeed, so a new bag matches bags already on the belt.
-		float speedtoset = m_speed * GlobalManager.GetLevel.BeltCorrector * GlobalManager.GetLevel.GlobalSpeed;
+		// Takes the belt's clip speed, so a new bag matches bags already on the belt, and stands
+		// while the belt is stopped.
+		float speedtoset = gameObject.animation[m_animname].speed;
 		m_luggage.Add(luggage);
 		luggage.SetSpeed(speedtoset);
-		// The first bag registered plays the start sound and starts the animation.
+		// The first bag registered plays the start sound and starts the animation; StartBelt leaves
+		// a stopped belt stopped.
 		if(m_luggage.Count == 1)
 		{
 			StartBeltFirstTime();	

@@ -214,7 +214,8 @@ public class Flight
 		Passenger p = new Passenger();
 		p.Type = type;
 		int con;
-		if (m_multipleluggage > 0)
+		// Several bags need a level limit above one.
+		if (m_multipleluggage > 0 && m_maxluggage > 1)
 		{
 			// Return either one
 			int rand = UnityEngine.Random.Range(0, 2);

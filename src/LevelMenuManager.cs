@@ -240,8 +240,8 @@ public class LevelMenuManager : MonoBehaviour {
 				m_achievedscore = score;
 				// The per-second rate equals the whole difference, so the count-up lasts about one
 				// second. For example, going from 100 to 400 adds 300 per second. When the score
-				// drops, current is already at or above the target, so Update stops on its first
-				// frame and the label keeps the old value.
+				// drops, current is already at or above the target, so Update shows the target on
+				// its first frame.
 				m_animationfactor = m_achievedscore - m_currentscore;
 				m_animationstarted = true;
 			}
@@ -645,9 +645,11 @@ public class LevelMenuManager : MonoBehaviour {
 		// Update is called once per frame
 		void Update () {			
 			if(m_animationstarted){
-				// Stops once the count reaches the target; the last step ends on it.
+				// Stops once the count reaches the target; the last step ends on it, and a lower
+				// target is shown at once.
 				if(m_currentscore >= m_achievedscore){
 					m_animationstarted = false;
+					ScoreLabel.text = Convert.ToInt32(m_achievedscore).ToString();
 				}else{
 					m_currentscore = Math.Min(m_currentscore + m_animationfactor * Time.deltaTime, m_achievedscore);
 					ScoreLabel.text = Convert.ToInt32(Mathf.Round(m_currentscore)).ToString();

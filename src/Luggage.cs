@@ -99,11 +99,13 @@ public class Luggage : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Resumes the movement of the luggage.
+	/// Resumes the movement of the luggage, if Stop stopped it.
 	/// </summary>
 	public void Resume() {
-		m_isstopped=false;
-		SetSpeed(m_oldspeed);
+		if(m_isstopped) {
+			m_isstopped=false;
+			SetSpeed(m_oldspeed);
+		}
 	}
 	
 	private LuggageModel m_model;

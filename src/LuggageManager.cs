@@ -87,14 +87,15 @@ public class LuggageManager : MonoBehaviour {
 	
 	public void RegisterLuggage(Luggage luggage,int index){
 		m_items.Add(luggage);
-		// Dictionary.Add throws if the same luggage is registered twice. Deregistering removes it
-		// only from m_items, so its index entry stays.
+		// Dictionary.Add throws if the same luggage is registered twice; deregistering removes
+		// its index entry too.
 		m_luggageindexholder.Add(luggage,index);
 	}
 	
 	public void DeregisterLuggage(Luggage luggage){
 		if(m_items.Contains(luggage))
 			m_items.Remove(luggage);
+		m_luggageindexholder.Remove(luggage);
 	}
 	
 	public void AttachLuggageToPlayer(Luggage luggage, Player player){

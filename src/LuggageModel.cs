@@ -77,9 +77,12 @@ public class LuggageModel : MonoBehaviour {
 	/// Collider.
 	/// </param>
 	void OnTriggerExit(Collider collider) {
-		// Only the bag that stopped resumes; the flagged bag is left as is.
+		// Only the bag that stopped resumes; the flagged bag clears its flag, so it stops again on
+		// its next collision.
 		if(!Attached.IsCarried && collider.tag=="Luggage"  && !IsActiveCollider) {
 			Attached.Resume();	
-		} 
+		} else if(collider.tag=="Luggage") {
+			IsActiveCollider=false;
+		}
 	}
 }

@@ -93,12 +93,16 @@ public class SoundManager : MonoBehaviour {
   }
   // ====================================================================
   public void SetMusicVolume(float volume) {
-    m_musicSource.volume = volume * 0.5f;
+    if(!m_ismuted) {
+      m_musicSource.volume = volume * 0.5f;
+    }
   }
   // ====================================================================
   public void SetSFXVolume(float volume) {
-    m_atmosource.volume = volume * 0.8f;
-    m_sfxsource.volume = volume * 0.9f;
+    if(!m_ismuted) {
+      m_atmosource.volume = volume * 0.8f;
+      m_sfxsource.volume = volume * 0.9f;
+    }
   }
 
   // ====================================================================

@@ -3,9 +3,9 @@ using UnityEngine;
 public class SpecialBag : MonoBehaviour {
 
 	// Use this for initialization
-	void Start () {
+	void OnEnable () {
 		// The handler is removed again in OnDisable, so a bag disabled before the event ends is
-		// not destroyed by it.
+		// not destroyed by it, and added again when it is enabled.
 		PlayerManager.OnJokerEventStopped += OnJokerEventEnded;
 	}
 	

@@ -47,9 +47,10 @@ public class WalkableBelt : MonoBehaviour {
 					GlobalManager.Achievements.AddDivabelt();
 				}
 				else if(!IsEntry&&p.IsWalkingOnBelt) {
+					// The locator copy was made by the entry trigger object; it is the root the
+					// rider hangs under, and is destroyed once he is off the belt.
+					InstantiatedLocator=p.transform.root.gameObject;
 					p.ExitBelt();
-					// Only the last locator made by this trigger object is kept, so the exit
-					// trigger destroys its own field.
 					GameObject.Destroy(InstantiatedLocator);
 				}
 			}

@@ -664,6 +664,7 @@ public class ExtraTests : LevelTest
 		Run(0.1f);
 		Assert.False(diva.IsWalkingOnBelt);
 		Assert.Null(diva.transform.parent);
+		Assert.True(ride == null);
 		Assert.True(Homing(diva));
 		Finish();
 		Assert.Equal(1, Saved("divabelt"));
@@ -824,6 +825,22 @@ public class ExtraTests : LevelTest
 	{
 		Tap(bag.transform);
 		Run(() => bag == null);
+	}
+
+	[Fact]
+	public void Belts_stopped_for_the_joker_event_stay_stopped_if_it_ends_while_the_level_is_paused_until_it_goes_on()
+	{
+		Unlock("airport_5");
+		StartLevel("Cologne Bonn", 1);
+		GameObject bag = JokerBag();
+		Tap(bag.transform);
+		// The player leaves the app during the carnival and comes back to the paused level.
+		Menu.gameObject.SendMessage("OnApplicationPause", true);
+		Menu.gameObject.SendMessage("OnApplicationPause", false);
+		Run(() => bag == null);
+		Assert.All(Level.Luggage.Belts, b => Assert.Equal(0f, b.animation["move"].speed));
+		Press("PauseGame");
+		Assert.All(Level.Luggage.Belts, b => Assert.Equal(2.5f, b.animation["move"].speed));
 	}
 
 	[Fact]

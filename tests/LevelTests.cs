@@ -248,6 +248,28 @@ public class LevelTests : LevelTest
 		Assert.All(Level.Luggage.Belts, b => Assert.Equal(2.5f, b.Speed));
 	}
 
+	static void Touch(Luggage first, Luggage second, string message = "OnTriggerEnter")
+	{
+		first.GetComponentInChildren<LuggageModel>().gameObject.SendMessage(message, second.GetComponentInChildren<LuggageModel>().collider);
+		second.GetComponentInChildren<LuggageModel>().gameObject.SendMessage(message, first.GetComponentInChildren<LuggageModel>().collider);
+	}
+
+	[Fact]
+	public void Of_two_bags_that_touch_on_a_belt_the_first_told_stops_until_they_part_and_the_other_stops_at_its_own_next_touch()
+	{
+		PlayerPrefs.SetInt("level_3_0", 1);
+		StartLevel("Maastricht Aachen", 1);
+		Luggage[] bags = null;
+		Play(() => (bags = Bags().GroupBy(b => b.AttachedBelt).Select(g => g.OrderBy(b => b.Index).ToArray()).FirstOrDefault(g => g.Length == 3)) != null);
+		float speed = bags[0].AttachedBelt.animation["move"].speed;
+		Touch(bags[2], bags[1]);
+		Assert.Equal((0f, speed), (bags[2].m_anim["move"].speed, bags[1].m_anim["move"].speed));
+		Touch(bags[2], bags[1], "OnTriggerExit");
+		Assert.Equal((speed, speed), (bags[2].m_anim["move"].speed, bags[1].m_anim["move"].speed));
+		Touch(bags[1], bags[0]);
+		Assert.Equal((0f, speed), (bags[1].m_anim["move"].speed, bags[0].m_anim["move"].speed));
+	}
+
 	static void WaitForMenu()
 	{
 		Play(() => Application.loadedLevelName == "menu" && GlobalManager.GetMenu != null && GlobalManager.GetMenu.m_initialized);

@@ -50,6 +50,7 @@ namespace UnityEngine
 			}
 		}
 
+		public Transform root { get { return Root(); } }
 		public Transform GetChild(int index) { return m_children[index]; }
 		public int GetChildCount() { return m_children.Count; }
 
