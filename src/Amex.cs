@@ -95,8 +95,8 @@ public class Amex : MonoBehaviour {
             }
         }
 
-        // Counts down even while paused, since this block ignores IsPaused.
-        if(m_waiting){
+        // Counts down only while the game runs.
+        if(m_waiting && !IsPaused){
             if(m_wait<=0){
                 m_waiting = false;
                 m_hasreachedtarget = false;
@@ -179,8 +179,8 @@ public class Amex : MonoBehaviour {
         m_talking = true;
         m_talkedplayers.Add(m_target);
         m_hasreachedtarget = true;
-        // Fixed speed, not scaled by the global speed, until OnGlobalSpeedChange next runs.
-        m_aifollow.speed = 1f;
+        // The walking speed, scaled by the global speed.
+        m_aifollow.speed = 1f * GlobalManager.GetLevel.GlobalSpeed;
         m_target.TalkTo(this);
         // Spawns one overhead dollar per second for as long as the talk lasts.
         while(m_talking){

@@ -55,11 +55,13 @@ public class Clown : MonoBehaviour {
     }
 
     /// <summary>
-    /// Setting IsPaused blocks the search logic, and nothing here clears it unless a level pause
-    /// and unpause toggles it back.
+    /// The clown leaves for good: m_hasreachedtarget blocks the search logic, and the wait that
+    /// would clear it is dropped.
     /// </summary>
     private void OnJokerEvent() {
         IsPaused = true;
+        m_hasreachedtarget = true;
+        m_waiting = false;
         EndPolonaise();
         ExitBuilding();
     }
@@ -111,7 +113,7 @@ public class Clown : MonoBehaviour {
             }
         }
 
-        if(m_waiting){
+        if(m_waiting && !IsPaused){
             if(m_wait<=0){
                 m_waiting = false;
                 m_hasreachedtarget = false;

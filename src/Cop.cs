@@ -46,7 +46,8 @@ public class Cop : MonoBehaviour {
     private void Update () {
 
         if(!m_hasreachedtarget){
-            if(!m_hastarget){
+            // A thief who has left by now is searched for again.
+            if(!m_hastarget || m_target==null){
                 m_target = SearchBugglar();    
                 if(m_target!=null){
                     m_hastarget = true;
@@ -94,9 +95,9 @@ public class Cop : MonoBehaviour {
     }
 
     private Bugglar SearchBugglar(){
-        // Assumes a Bugglar exists; a missing tagged object makes GetComponent throw rather than
-        // return null.
-        return GameObject.FindGameObjectWithTag("Bugglar").GetComponent<Bugglar>();
+        // Null once the thief has left.
+        GameObject thief = GameObject.FindGameObjectWithTag("Bugglar");
+        return thief != null ? thief.GetComponent<Bugglar>() : null;
     }
 
     public void ExitBuilding(){

@@ -12,6 +12,7 @@ public class Engineer : MonoBehaviour {
     private Belt m_belt;
     private Animator m_anim;
     private GameObject m_model;
+    private bool m_repairing;
 
     #endregion
 
@@ -87,9 +88,10 @@ public class Engineer : MonoBehaviour {
 
     private void UnPause() {
         IsPaused = false;
-        // Unlike the other visitors, resuming always restarts walking, even in the middle of a
-        // repair.
-        StartMoving();
+        // A repair in progress keeps the engineer standing when the game resumes.
+        if (!m_repairing) {
+            StartMoving();
+        }
     }
 
     private void StartMoving(){
@@ -112,6 +114,7 @@ public class Engineer : MonoBehaviour {
     }
 
     private IEnumerator RepairBelt(){
+        m_repairing = true;
         StopMoving();
         // Root rotation is zeroed so the model takes exactly the repair point's local rotation.
         transform.rotation = Quaternion.Euler(Vector3.zero);
@@ -130,6 +133,7 @@ public class Engineer : MonoBehaviour {
     private void ExitBuilding(){
         m_model.transform.localRotation = Quaternion.Euler(Vector3.zero);
         m_anim.SetBool("repair",false);
+        m_repairing = false;
         SetTarget(GlobalManager.GetLevel.LevelExit);
     }
 }

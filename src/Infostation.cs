@@ -18,8 +18,8 @@ public class Infostation : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Any passenger entering marks the desk as used. Only a sick passenger stops here and has a
-    /// doctor spawned.
+    /// Any passenger entering marks the desk as used, unless a sick one is using it. Only a sick
+    /// passenger stops here and has a doctor spawned.
     /// </summary>
     void OnTriggerEnter(Collider collider)
     {
@@ -29,8 +29,12 @@ public class Infostation : MonoBehaviour {
             {
 
                 Player p = collider.GetComponent<Player>();
-                IsUsed = true;
-                CurrentUser = p;
+                // A passenger walking through does not take the desk from a sick one using it.
+                if (CurrentUser == null || !CurrentUser.IsUsingInfo)
+                {
+                    IsUsed = true;
+                    CurrentUser = p;
+                }
                 if (p.Sick)
                 {
                     GlobalManager.GetLevel.Players.SpawnDoctor();

@@ -265,7 +265,7 @@ public class Player : MonoBehaviour {
 		if(m_hasreachedtarget) {
 			m_targetcircle.SetActive(false);
 			if(IsInteracting && IsActivePartner && CurrentInteraction == Interactions.STEWARDESS_MASSAGE && !MassageHasStarted) {
-				StartCoroutine(WaitforMassage());
+				StartCoroutine("WaitforMassage");
 			} else if(IsInteracting && IsActivePartner && CurrentInteraction == Interactions.BUSINESS && !BusinessHasStarted) {
 				StartCoroutine(MakeBusiness());
 			} else if(IsInteracting && IsActivePartner && CurrentInteraction == Interactions.EVERYBODY_GRANNY && !GrannyTalkStarted) {
@@ -1015,8 +1015,10 @@ public class Player : MonoBehaviour {
 	}
 	
 	public void ProceedToSpalier() {
+		// The flag is cleared, so SetTarget does not give the new spalier spot to the waiting area.
 		if(HasTakenWaiting)	{
 			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingIndex);
+			HasTakenWaiting = false;
 		}
 		
 		WaitingIndex = GlobalManager.GetLevel.Spalier.GetFreePosition();
@@ -1025,8 +1027,13 @@ public class Player : MonoBehaviour {
 	}
 	
 	public void ProceedToWaitingArea() {
-		// The flag is cleared before SetTarget, so SetTarget does not call LeavePosition with the
-		// old index. The flag is set again once the new slot is taken.
+		// A held spot, in the waiting area or the spalier, is given back here, and the flag cleared
+		// before SetTarget, so SetTarget does not give it back again. The flag is set again once
+		// the new slot is taken.
+		if(HasTakenWaiting) {
+			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingIndex);
+			if(GlobalManager.GetLevel.Spalier != null) GlobalManager.GetLevel.Spalier.LeavePosition(WaitingIndex);
+		}
 		HasTakenWaiting = false;
 		
 		WaitingIndex = GlobalManager.GetLevel.WaitingArea.GetFreePosition();

@@ -27,7 +27,7 @@ public class Wagon : MonoBehaviour {
 		if(ShouldGrow) {
 			transform.localScale=new Vector3(Mathf.MoveTowards(transform.localScale.x,10,3*Time.deltaTime),
 			                                    Mathf.MoveTowards(transform.localScale.y,10,3*Time.deltaTime),
-											Mathf.MoveTowards(transform.localScale.y,10,3*Time.deltaTime));	
+											Mathf.MoveTowards(transform.localScale.z,10,3*Time.deltaTime));	
 		}
 		
 		// The wagon always moves forward at 1.5 units per second, whether or not it grows.

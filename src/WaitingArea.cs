@@ -40,12 +40,14 @@ public class WaitingArea : MonoBehaviour {
 	/// </returns>
 	public Vector3 GetFreePosition() {
 		
-		// The upper bound of the int Random.Range is exclusive, so the last entry is never picked;
-		// the chosen spot is moved to the end.
+		// m_all holds the free spots and m_taken the taken ones. The upper bound of the int
+		// Random.Range is exclusive, so the last free spot, the one left last, is only picked when
+		// it is the only one; with none free, a taken spot is shared.
+		if(m_all.Count==0) return m_taken[0].position;
 		WaitingPosition tmp=m_all[UnityEngine.Random.Range(0,m_all.Count-1)];
 		m_all.Remove(tmp);
 		tmp.taken=true;
-		m_all.Add(tmp);
+		m_taken.Add(tmp);
 		return tmp.position;
 	}
 	
@@ -54,7 +56,7 @@ public class WaitingArea : MonoBehaviour {
 			if(wp.position==v) {
 				wp.taken=false;
 				m_taken.Remove(wp);
-				m_taken.Add(wp);
+				m_all.Add(wp);
 				break;
 			}
 		}

@@ -215,5 +215,16 @@ public class ControlTests : HallTest
 		DoubleTap(p);
 		Assert.False(p.IsPreOccupying || TargetOf(p).PreOccupied);
 		Assert.InRange(p.GetComponent<AIFollow>().targetposition.z, -4.1f, -1.9f);
+
+		// Sent and sent back again and again, he takes a spot of his own each time, and gives it back.
+		Play(() => Passengers().Count(x => x.HasTakenWaiting) == 4);
+		for (int i = 0; i < 10; i++)
+		{
+			if (!p.IsSelected) Tap(p);
+			Tap(TargetOf(p));
+			Play(0.5f);
+			DoubleTap(p);
+			Assert.DoesNotContain(p.GetComponent<AIFollow>().targetposition, Passengers().Where(x => x != p).Select(x => x.GetComponent<AIFollow>().targetposition));
+		}
 	}
 }

@@ -127,6 +127,8 @@ public class EventTests : HallTest
 	[Fact]
 	public void A_burglar_robs_a_passenger_of_his_patience_and_the_cop_called_catches_him_and_gives_it_back()
 	{
+		// Under this seed the burglar robs a passenger far enough from the exit for the cop to reach him.
+		UnityEngine.Random.seed = 3;
 		StartSavonlinna();
 		Walk(() => Menu.m_cop.activeSelf);
 		Play(0.1f);
@@ -151,7 +153,12 @@ public class EventTests : HallTest
 		Walk(() => Menu.m_cop.activeSelf);
 		Play(0.1f);
 		Player robbed = Passengers().Single(p => Bar(p) == 0f);
-		Walk(() => Burglar == null);
+		Walk(() => !Menu.m_cop.activeSelf);
+		// The player taps the cop button in the frame the burglar goes out: the cop finds no one and leaves.
+		Press("CallCop");
+		Play(0.5f);
+		Assert.True(Burglar == null);
+		Assert.Equal(Level.LevelExit, Cop.GetComponent<AIFollow>().targetposition);
 		Assert.False(Menu.m_cop.activeSelf);
 		Walk(() => Time.timeSinceLevelLoad > 80f);
 		Assert.Equal(0f, Bar(robbed));

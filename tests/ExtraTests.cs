@@ -741,7 +741,7 @@ public class ExtraTests : LevelTest
 	public void The_clown_draws_three_waiting_passengers_into_a_polonaise_behind_him_passing_those_sent_to_the_belts_and_frees_them_at_the_exit()
 	{
 		Unlock("airport_5");
-		UnityEngine.Random.seed = 4;
+		UnityEngine.Random.seed = 1;
 		StartLevel("Cologne Bonn", 1);
 		GameObject clown = Clown;
 		Player busy = null;
@@ -841,6 +841,17 @@ public class ExtraTests : LevelTest
 		Assert.All(Level.Luggage.Belts, b => Assert.Equal(0f, b.animation["move"].speed));
 		Press("PauseGame");
 		Assert.All(Level.Luggage.Belts, b => Assert.Equal(2.5f, b.animation["move"].speed));
+	}
+
+	[Fact]
+	public void The_clown_leaves_for_good_when_the_joker_event_starts()
+	{
+		Unlock("airport_5");
+		StartLevel("Cologne Bonn", 1);
+		GameObject bag = JokerBag();
+		Carnival(bag);
+		Run(() => { Assert.DoesNotContain(Passengers(), p => p.IsDancing); return Time.timeSinceLevelLoad > 120f; });
+		Assert.Equal(Level.LevelExit, Clown.GetComponent<AIFollow>().targetposition);
 	}
 
 	[Fact]
