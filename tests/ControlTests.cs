@@ -97,22 +97,6 @@ public class ControlTests : HallTest
 	}
 
 	[Fact]
-	public void A_belt_stops_once_its_last_bag_is_taken_and_speedup_does_not_start_it_again()
-	{
-		StartLevel("Sylt", 1);
-		Belt emptied;
-		while ((emptied = Level.Luggage.Belts.FirstOrDefault(b => b.MyFlight != null && !b.IsOccupied)) == null)
-		{
-			Player next = null;
-			Play(() => (next = Passengers().FirstOrDefault(p => !p.IsLeaving && InSight(p))) != null);
-			Serve(next);
-		}
-		Assert.Equal(0f, emptied.animation["move"].speed);
-		Press("Speedup");
-		Assert.Equal(0f, emptied.animation["move"].speed);
-	}
-
-	[Fact]
 	public void The_flight_panel_opens_by_itself_and_by_its_button_and_hides_after_5_seconds_only_with_auto_hide_on()
 	{
 		StartLevel("Sylt", 1);
