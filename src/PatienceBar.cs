@@ -29,8 +29,8 @@ public class PatienceBar : MonoBehaviour
 	}
 
 
-	Texture m_texture;
-	Texture m_texture2;
+	Texture m_greenbar;
+	Texture m_emptybar;
 	Texture m_duty;
 	Texture m_wc;
 	Texture m_garbage;
@@ -48,8 +48,8 @@ public class PatienceBar : MonoBehaviour
 		m_duty = (Texture)Resources.Load ("Textures/zoll");
 		m_wc = (Texture)Resources.Load ("Textures/wc");
 		m_garbage = (Texture)Resources.Load ("Textures/garbage");
-		m_texture = (Texture)Resources.Load ("Textures/patienceBAR_Green");
-		m_texture2 = (Texture)Resources.Load ("Textures/patienceBAR");
+		m_greenbar = (Texture)Resources.Load ("Textures/patienceBAR_Green");
+		m_emptybar = (Texture)Resources.Load ("Textures/patienceBAR");
 		m_drink = (Texture)Resources.Load ("Textures/drink");
 		m_pickup= (Texture)Resources.Load ("Textures/pickup");
 		m_cart = (Texture)Resources.Load ("Textures/cart");
@@ -159,9 +159,9 @@ public class PatienceBar : MonoBehaviour
 			GUI.color = m_currentcolor;
 			if (!m_blinking) {
 				if (m_progress > 0) {
-					GUI.DrawTexture (m_current, m_texture);
+					GUI.DrawTexture (m_current, m_greenbar);
 				} else {
-					GUI.DrawTexture (m_current, m_texture2);
+					GUI.DrawTexture (m_current, m_emptybar);
 				}
 			}
 			GUI.color = temp;

@@ -28,7 +28,7 @@ public class Player : MonoBehaviour {
 	private string SelectionDisk {get; set;}
 	
 	private Vector3 CurrentTarget {get; set;}
-	private Vector3 WaitingIndex {get; set;}
+	private Vector3 WaitingSpot {get; set;}
 	
 	private double m_patiencecounter = 0f;
 	private bool m_patiencelost = false;
@@ -140,7 +140,7 @@ public class Player : MonoBehaviour {
 		HideCircles();
 		
 		m_movement = MovementState.IDLE;
-		m_aifollow = (AIFollow) GetComponent<AIFollow>();
+		m_aifollow = GetComponent<AIFollow>();
 		
 		m_aifollow.speed = m_speed;
 		
@@ -341,7 +341,7 @@ public class Player : MonoBehaviour {
 		// Any new target gives up a held waiting slot, a preoccupied target and an ongoing dance.
 		// This keeps slots from staying claimed by a passenger who walked off.
 		if(HasTakenWaiting) {
-			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingIndex);
+			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingSpot);
 			HasTakenWaiting = false;
 		}
 		
@@ -430,8 +430,7 @@ public class Player : MonoBehaviour {
 		transform.position = GlobalManager.GetLevel.LevelExtra.position;
 		transform.rotation = Quaternion.Euler(new Vector3(0,0,0));
 		
-		Quaternion rotation = GlobalManager.GetLevel.LevelExtra.localRotation;
-		m_model.localRotation = rotation;
+		m_model.localRotation = GlobalManager.GetLevel.LevelExtra.localRotation;
 		
 		m_anim.SetBool("piano", true);
 		m_anim.speed = 1f;
@@ -559,7 +558,7 @@ public class Player : MonoBehaviour {
 	
 	public void Startdancing(Polonaise p) {
 		if(HasTakenWaiting) {
-			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingIndex);
+			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingSpot);
 			HasTakenWaiting = false;
 		}
 		m_aifollow.enabled = false;
@@ -932,11 +931,11 @@ public class Player : MonoBehaviour {
 	
 	private void SelectType() {
 		SpawnModel();
-		SaveManager.GSPassenger passnegerlevel = GlobalManager.GetSavemanager.GetPassenger(m_type);
+		SaveManager.GSPassenger passenger = GlobalManager.GetSavemanager.GetPassenger(m_type);
 		// This uses the same formula as OnGlobalSpeedChange, with the current global speed in
 		// place of the event argument.
-		m_speed = 0.55f * passnegerlevel.speed * m_speedmodifier * GlobalManager.GetLevel.GlobalSpeed;
-		m_patienceloss = passnegerlevel.patiencelosefactor;
+		m_speed = 0.55f * passenger.speed * m_speedmodifier * GlobalManager.GetLevel.GlobalSpeed;
+		m_patienceloss = passenger.patiencelosefactor;
 	}
 	
 	bool SpawnModel() {
@@ -1000,7 +999,7 @@ public class Player : MonoBehaviour {
 		// The model sits 1.9 below the passenger root, so its feet land on the floor while the
 		// root moves at about height 2.
 		go.transform.localPosition = new Vector3(0f, -1.9f, 0f);
-		m_anim = (Animator) go.GetComponent<Animator>();		
+		m_anim = go.GetComponent<Animator>();		
 		m_model = go.transform;
 		
 		m_righthand = go.GetComponent<PlayerModel>().m_righthand;
@@ -1017,12 +1016,12 @@ public class Player : MonoBehaviour {
 	public void ProceedToSpalier() {
 		// The flag is cleared, so SetTarget does not give the new spalier spot to the waiting area.
 		if(HasTakenWaiting)	{
-			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingIndex);
+			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingSpot);
 			HasTakenWaiting = false;
 		}
 		
-		WaitingIndex = GlobalManager.GetLevel.Spalier.GetFreePosition();
-		SetTarget(WaitingIndex);
+		WaitingSpot = GlobalManager.GetLevel.Spalier.GetFreePosition();
+		SetTarget(WaitingSpot);
 		HasTakenWaiting = true;
 	}
 	
@@ -1031,13 +1030,13 @@ public class Player : MonoBehaviour {
 		// before SetTarget, so SetTarget does not give it back again. The flag is set again once
 		// the new slot is taken.
 		if(HasTakenWaiting) {
-			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingIndex);
-			if(GlobalManager.GetLevel.Spalier != null) GlobalManager.GetLevel.Spalier.LeavePosition(WaitingIndex);
+			GlobalManager.GetLevel.WaitingArea.LeavePosition(WaitingSpot);
+			if(GlobalManager.GetLevel.Spalier != null) GlobalManager.GetLevel.Spalier.LeavePosition(WaitingSpot);
 		}
 		HasTakenWaiting = false;
 		
-		WaitingIndex = GlobalManager.GetLevel.WaitingArea.GetFreePosition();
-		SetTarget(WaitingIndex);
+		WaitingSpot = GlobalManager.GetLevel.WaitingArea.GetFreePosition();
+		SetTarget(WaitingSpot);
 		
 		HasTakenWaiting = true;
 	}

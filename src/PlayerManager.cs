@@ -28,7 +28,7 @@ public class PlayerManager : MonoBehaviour
     /// Null whenever nobody is at a LevelExtra; the UsingExtra setter sets it together with
     /// m_levelextraused.
     /// </summary>
-    private Player m_isusingextra; // This is a reference to the player who uses a LevelExtra at the moment
+    private Player m_extrauser; // This is a reference to the player who uses a LevelExtra at the moment
     private Player m_selectedplayer; // This is a reference to the player, which is currently selected
     /// <summary>
     /// Kept apart from m_selectedplayer, which is not nulled on unselect; GetSelectedPlayer relies
@@ -180,9 +180,9 @@ public class PlayerManager : MonoBehaviour
         {
             // Only passengers with exactly one piece of luggage can be sick, so cart passengers
             // never are.
-            bool isonlyluggage = (p.Luggage.Count == 1) && p.MyFlight.IsSickPossible && (UnityEngine.Random.Range(1, 100) <= 15);
+            bool issick = (p.Luggage.Count == 1) && p.MyFlight.IsSickPossible && (UnityEngine.Random.Range(1, 100) <= 15);
 
-            if (isonlyluggage)
+            if (issick)
             {
                 pscript.Sick = true;
                 // Holds the most recent sick passenger, GetSickPerson's answer when none waits at
@@ -197,9 +197,9 @@ public class PlayerManager : MonoBehaviour
         {
             // The first passenger to win the 15 in 99 roll becomes the pickup person and a driver
             // is spawned for them. After that no other passenger is rolled.
-            bool ispickupposs = p.MyFlight.IsPickupPossible && (UnityEngine.Random.Range(1, 100) <= 15);
+            bool ispickup = p.MyFlight.IsPickupPossible && (UnityEngine.Random.Range(1, 100) <= 15);
 
-            if (ispickupposs)
+            if (ispickup)
             {
                 pscript.Pickup = true;
                 m_pickupperson = pscript;
@@ -233,7 +233,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     private void CalculateDoubleClick()
     {
-        if (!m_playerone.HasCart && !m_playertwo.HasCart && m_playerone != m_isusingextra && m_playertwo != m_isusingextra)
+        if (!m_playerone.HasCart && !m_playertwo.HasCart && m_playerone != m_extrauser && m_playertwo != m_extrauser)
         {
             if (m_playerone.Type == Player.PlayerType.STEWARDESS && m_playertwo.Type != Player.PlayerType.STEWARDESS)
             {
@@ -465,7 +465,7 @@ public class PlayerManager : MonoBehaviour
             }
 
             // Goes through SelectPlayer, so this click also counts toward a pairing click.
-            SelectPlayer(m_isusingextra);
+            SelectPlayer(m_extrauser);
         }
     }
 
@@ -615,7 +615,7 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     public bool IsExtraPlayerEqualToSelected()
     {
-        if (m_isusingextra != null && m_isusingextra == GetSelectedPlayer())
+        if (m_extrauser != null && m_extrauser == GetSelectedPlayer())
         {
             return true;
         }
@@ -657,8 +657,8 @@ public class PlayerManager : MonoBehaviour
     public void LeavePiano()
     {
         m_levelextraused = false;
-        // Expects someone at the piano. Calling this with m_isusingextra null throws.
-        m_isusingextra.LeavePiano();
+        // Expects someone at the piano. Calling this with m_extrauser null throws.
+        m_extrauser.LeavePiano();
     }
 
     public void GoToDuty(Exit x)
@@ -789,7 +789,7 @@ public class PlayerManager : MonoBehaviour
         // Setting null does not clear m_levelextraused; LeavePiano does that.
         set
         {
-            m_isusingextra = value;
+            m_extrauser = value;
 
             if (value != null)
             {
