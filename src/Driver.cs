@@ -58,7 +58,7 @@ public class Driver : MonoBehaviour
 		
 		// The pickup happens within 1 unit, and only once the passenger carries a bag. m_pickedup
 		// stops it from repeating.
-		if(m_hasreachedtarget && !m_pickedup && Vector3.Distance(GlobalManager.GetLevel.Players.GetPickupPerson().transform.gameObject.transform.position, transform.position) <= 1)
+		if(m_hasreachedtarget && !m_pickedup && Vector3.Distance(GlobalManager.GetLevel.Players.GetPickupPerson().transform.position, transform.position) <= 1)
 		{
 			if(GlobalManager.GetLevel.Players.GetPickupPerson().IsCarryingBag)
 			{
@@ -71,12 +71,12 @@ public class Driver : MonoBehaviour
 	
 	void LoadModel()
 	{
-		GameObject g = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Models/driver"));
-		g.transform.parent = transform;
-		g.transform.localPosition = new Vector3(0,-1.9f,0);
-		m_anim = g.GetComponent<Animator>();
+		GameObject model = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Models/driver"));
+		model.transform.parent = transform;
+		model.transform.localPosition = new Vector3(0,-1.9f,0);
+		m_anim = model.GetComponent<Animator>();
 		m_anim.speed = 2.5f;
-		m_model = g;
+		m_model = model;
 		// Finds the sign by its object name anywhere in the scene, not only under this driver.
 		m_sign = GameObject.Find("schild");
 		HideShield();

@@ -118,8 +118,7 @@ public class Engineer : MonoBehaviour {
         StopMoving();
         // Root rotation is zeroed so the model takes exactly the repair point's local rotation.
         transform.rotation = Quaternion.Euler(Vector3.zero);
-        Quaternion rot = m_belt.Repairpoint.localRotation;
-        m_model.transform.localRotation = rot;
+        m_model.transform.localRotation = m_belt.Repairpoint.localRotation;
         m_anim.SetBool("repair",true);
         GlobalManager.GetSoundManager.PlaySFX(SoundManager.SFX.REPAIR);
         yield return new WaitForSeconds(2f);

@@ -89,9 +89,9 @@ public class Polonaise : MonoBehaviour
     
     public bool IsPolonaisePlayerSelected()
     {
-        foreach (Player Player in m_dancers)
+        foreach (Player dancer in m_dancers)
         {
-            if (GlobalManager.GetLevel.Players.GetSelectedPlayer() == Player)
+            if (GlobalManager.GetLevel.Players.GetSelectedPlayer() == dancer)
                 return true;
         }
         return false;

@@ -47,8 +47,8 @@ public class Spalier : MonoBehaviour {
 		
 		// The area spans scale*10 units from its centre: scale 2 gives 20 units, starting 10
 		// before the centre.
-		float zsp=transform.position.x-width*10/2;
-		float xsp=transform.position.z-height*10/2;
+		float xstart=transform.position.x-width*10/2;
+		float zstart=transform.position.z-height*10/2;
 		
 		float spacing=1f;
 
@@ -57,8 +57,8 @@ public class Spalier : MonoBehaviour {
 		int elements_width=(int)(width/0.1f);
 		for(int i=0;i<elements_height;i++) {
 			for(int j=0;j<elements_width;j++) {
-				float xpos=zsp+j*spacing;
-				float zpos=xsp+i*spacing;
+				float xpos=xstart+j*spacing;
+				float zpos=zstart+i*spacing;
 				
 				Vector3 pos=new Vector3(xpos,0,zpos);
 				

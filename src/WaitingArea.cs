@@ -14,7 +14,7 @@ public class WaitingPosition {
 
 public class WaitingArea : MonoBehaviour {
 	
-	List<WaitingPosition> m_all=new List<WaitingPosition>();
+	List<WaitingPosition> m_free=new List<WaitingPosition>();
 	List<WaitingPosition> m_taken=new List<WaitingPosition>();
 	
 	// Use this for initialization
@@ -40,12 +40,12 @@ public class WaitingArea : MonoBehaviour {
 	/// </returns>
 	public Vector3 GetFreePosition() {
 		
-		// m_all holds the free spots and m_taken the taken ones. The upper bound of the int
+		// m_free holds the free spots and m_taken the taken ones. The upper bound of the int
 		// Random.Range is exclusive, so the last free spot, the one left last, is only picked when
 		// it is the only one; with none free, a taken spot is shared.
-		if(m_all.Count==0) return m_taken[0].position;
-		WaitingPosition tmp=m_all[UnityEngine.Random.Range(0,m_all.Count-1)];
-		m_all.Remove(tmp);
+		if(m_free.Count==0) return m_taken[0].position;
+		WaitingPosition tmp=m_free[UnityEngine.Random.Range(0,m_free.Count-1)];
+		m_free.Remove(tmp);
 		tmp.taken=true;
 		m_taken.Add(tmp);
 		return tmp.position;
@@ -56,7 +56,7 @@ public class WaitingArea : MonoBehaviour {
 			if(wp.position==v) {
 				wp.taken=false;
 				m_taken.Remove(wp);
-				m_all.Add(wp);
+				m_free.Add(wp);
 				break;
 			}
 		}
@@ -67,8 +67,8 @@ public class WaitingArea : MonoBehaviour {
 		float height=transform.localScale.z;
 		
 		// Same layout as Spalier: scale*10 units wide, one slot for every 0.1 of scale.
-		float zsp=transform.position.x-width*10/2;
-		float xsp=transform.position.z-height*10/2;
+		float xstart=transform.position.x-width*10/2;
+		float zstart=transform.position.z-height*10/2;
 		
 		float spacing=1f;
 
@@ -76,25 +76,25 @@ public class WaitingArea : MonoBehaviour {
 		int elements_width=(int)(width/0.1f);
 		for(int i=0;i<elements_height;i++) {
 			for(int j=0;j<elements_width;j++) {
-				float xpos=zsp+j*spacing;
-				float zpos=xsp+i*spacing;
+				float xpos=xstart+j*spacing;
+				float zpos=zstart+i*spacing;
 				
 				Vector3 pos=new Vector3(xpos,0,zpos);
 				
 				WaitingPosition wp=new WaitingPosition(pos,false);
 				
-				m_all.Add(wp);
+				m_free.Add(wp);
 			}
 		}
 		
-		m_all.Shuffle();
+		m_free.Shuffle();
 	}
 	
 	public void OnDrawGizmos() {
-		if(m_all.Count==0) {
+		if(m_free.Count==0) {
 			return;
 		}
-		foreach(WaitingPosition wp in m_all) {
+		foreach(WaitingPosition wp in m_free) {
 			Gizmos.color=Color.blue;
 			if(wp.taken) {
 				Gizmos.color=Color.red;
