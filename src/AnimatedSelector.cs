@@ -25,8 +25,8 @@ public class AnimatedSelector : MonoBehaviour {
         if(m_istargetset){
             // Sin is absolute and divided by 3, so the scale swings between the base and base +
             // 0.33, e.g. 0.5 to 0.83 for a target.
-            float abs = m_scalefactor + Mathf.Abs(Mathf.Sin(Time.timeSinceLevelLoad*5f)/3f);
-            transform.localScale = new Vector3(abs,0,abs);
+            float scale = m_scalefactor + Mathf.Abs(Mathf.Sin(Time.timeSinceLevelLoad*5f)/3f);
+            transform.localScale = new Vector3(scale,0,scale);
         }
 	}
 

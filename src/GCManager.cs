@@ -18,7 +18,7 @@ public class GCManager : MonoBehaviour
 	/// <summary>
 	/// Handlers invoked by the plugin's events; an unauthenticated player never posts anything.
 	/// </summary>
-	void OnPlayerAuthenitcated()
+	void OnPlayerAuthenticated()
 	{		
 		m_gamecentersupported = true;
 		m_playerid = GameCenterBinding.playerIdentifier();

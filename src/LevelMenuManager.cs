@@ -129,8 +129,8 @@ public class LevelMenuManager : MonoBehaviour {
 			
 			// Every handler added here is removed in OnDisable. Without that, a destroyed menu
 			// would stay subscribed to the static PlayerManager events.
-			PlayerManager.OnJokerEventStarted += new PlayerManager.JokerEventStarted(OnJokerEventStarted);
-			PlayerManager.OnJokerEventStopped += new PlayerManager.JokerEventStopped(OnJokerEeventStopped);
+			PlayerManager.OnJokerEventStarted += OnJokerEventStarted;
+			PlayerManager.OnJokerEventStopped += OnJokerEventStopped;
 		}
 		
 		void OnDisable() {
@@ -141,8 +141,8 @@ public class LevelMenuManager : MonoBehaviour {
 			
 			// Removing a freshly created delegate works because delegate equality compares target
 			// and method, not the instance.
-			PlayerManager.OnJokerEventStarted -= new PlayerManager.JokerEventStarted(OnJokerEventStarted);
-			PlayerManager.OnJokerEventStopped -= new PlayerManager.JokerEventStopped(OnJokerEeventStopped);
+			PlayerManager.OnJokerEventStarted -= OnJokerEventStarted;
+			PlayerManager.OnJokerEventStopped -= OnJokerEventStopped;
 		}
 		
 		/// <summary>
@@ -163,7 +163,7 @@ public class LevelMenuManager : MonoBehaviour {
 			HideIngameMenu();
 		}
 		
-		void OnJokerEeventStopped() {
+		void OnJokerEventStopped() {
 			ShowIngameMenu();
 		}
 		
@@ -191,7 +191,7 @@ public class LevelMenuManager : MonoBehaviour {
 				FlightInfoHidden = false;
 				m_flightInfoAnimation["flightinfo_godown"].speed = -1;
 				m_flightInfoAnimation["flightinfo_godown"].time = m_flightInfoAnimation["flightinfo_godown"].length;
-				m_cambottom.gameObject.SetActive(true);
+				m_cambottom.SetActive(true);
 				m_flightinfobutton.spriteName = "arrowDown";
 				m_flightInfoAnimation.Play();
 				// The "autohide" key defaults to 1, so the panel auto-hides unless the setting was
@@ -332,27 +332,27 @@ public class LevelMenuManager : MonoBehaviour {
 			m_mixed = UnityEngine.Random.Range(0,2) == 1;
 			// Raises the effect one world unit above the given point before projecting it.
 			position.y++;
-			Vector3 swap = Camera.main.WorldToScreenPoint(position);
+			Vector3 uiposition = Camera.main.WorldToScreenPoint(position);
 			// Maps screen pixels onto the anchor's UI space. The anchor's local position is
 			// treated as half the UI width and height. x runs from 0 to twice |x|, and y runs from
 			// minus twice |y| up to 0. For example, with an anchor at (-480, 320) and a point at
 			// mid-screen, the result is (480, -320).
-			swap.x = (swap.x/Camera.main.pixelWidth) * (Mathf.Abs(m_dollaranchor.transform.localPosition.x) * 2);
-			swap.y = (Mathf.Abs(m_dollaranchor.transform.localPosition.y) * 2 * -1) 
-					+ (swap.y/Camera.main.pixelHeight) * (Mathf.Abs(m_dollaranchor.transform.localPosition.y) * 2);
-			swap.z = 0;
+			uiposition.x = (uiposition.x/Camera.main.pixelWidth) * (Mathf.Abs(m_dollaranchor.transform.localPosition.x) * 2);
+			uiposition.y = (Mathf.Abs(m_dollaranchor.transform.localPosition.y) * 2 * -1) 
+					+ (uiposition.y/Camera.main.pixelHeight) * (Mathf.Abs(m_dollaranchor.transform.localPosition.y) * 2);
+			uiposition.z = 0;
 			if(spawn == OverheadSpawn.DOLLAR 
 				|| (spawn == OverheadSpawn.MIXED && m_mixed)){
 				GameObject go = NGUITools.AddChild(m_dollaranchor,(GameObject)Resources.Load("Prefabs/Elements/Dollarsign"));
-				go.transform.localPosition = swap;
+				go.transform.localPosition = uiposition;
 				go.transform.localScale = new Vector3(40,40,0);
 			}else if(spawn == OverheadSpawn.KISS){
 				GameObject go = NGUITools.AddChild(m_dollaranchor,(GameObject)Resources.Load("Prefabs/Elements/Kiss"));
-				go.transform.localPosition = swap;
+				go.transform.localPosition = uiposition;
 				go.transform.localScale = new Vector3(40,40,0);
 			}else{
 				GameObject go = NGUITools.AddChild(m_dollaranchor,(GameObject)Resources.Load("Prefabs/Elements/bla"));
-				go.transform.localPosition = swap;
+				go.transform.localPosition = uiposition;
 				go.transform.localScale = new Vector3(87,87,0);
 			}
 		}
@@ -400,16 +400,14 @@ public class LevelMenuManager : MonoBehaviour {
 				// ArgumentOutOfRangeException. That exception is used here to blank the remaining
 				// slots.
 				try{
-					string t = CalculateSpritename(ll[i].Type.ToString(),ll[i].ColorIndex);
-					m_icons[i].spriteName = t;
+					m_icons[i].spriteName = CalculateSpritename(ll[i].Type.ToString(),ll[i].ColorIndex);
                     m_icons[i].MakePixelPerfect();
 					if(ll[i].collected)
 						m_icons[i].alpha = 0.5f;
 					else
 						m_icons[i].alpha = 1;
 				}catch(ArgumentOutOfRangeException){
-					string t = "empty";
-					m_icons[i].spriteName = t;
+					m_icons[i].spriteName = "empty";
 				}
 			}
 			

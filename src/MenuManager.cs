@@ -4,7 +4,7 @@ using System.Collections;
 public class MenuManager : MonoBehaviour {
 
 	private GameObject m_popup;
-	private Localization l;
+	private Localization m_localization;
 	private GameObject m_shopgrid;
 	private GameObject m_airportgrid;
 	private GameObject m_levelgrid;
@@ -90,7 +90,7 @@ public class MenuManager : MonoBehaviour {
 		m_currentmusicvalue = PlayerPrefs.GetFloat("musicvolume",1.0f);
 		// Autohide is stored as an int because PlayerPrefs has no bool; missing keys default to
 		// full volume and autohide on.
-		m_currentautohide = PlayerPrefs.GetInt("autohide", 1) == 1 ? true:false;
+		m_currentautohide = PlayerPrefs.GetInt("autohide", 1) == 1;
 		m_musicslider = GameObject.Find("Slider_music").GetComponent<UISlider>();
 		m_sfxslider = GameObject.Find("Slider_sfx").GetComponent<UISlider>();
 		m_sfxsprite = GameObject.Find("SFXSprite").GetComponent<UISprite>();
@@ -120,7 +120,7 @@ public class MenuManager : MonoBehaviour {
 		m_shopgrid = GameObject.Find("ShopGrid");
 		m_airportgrid = GameObject.Find("AirportGrid");
 		m_levelgrid = GameObject.Find("LevelSelectionGrid");
-		l = Localization.instance;
+		m_localization = Localization.instance;
 		m_levelmenu = GameObject.Find("LevelMenu");
 		m_levelairportname = GameObject.Find("AirportName").GetComponent<UILabel>();
 		m_levelcountry = GameObject.Find ("AirportLand").GetComponent<UILabel>();
@@ -275,10 +275,10 @@ public class MenuManager : MonoBehaviour {
 		// Localization keys and sprite names use the 1-based id, so index 2 reads
 		// "airport_3_country".
 		int airportid = id + 1;
-		m_levelcountry.text = l.Get("airport_" + airportid + "_country");
-		m_leveliata.text = l.Get("airport_" + airportid + "_iata");
-		m_levelcoords.text = l.Get("airport_" + airportid + "_coords");
-		m_levelinfo.text = l.Get("airport_" + airportid + "_info");
+		m_levelcountry.text = m_localization.Get("airport_" + airportid + "_country");
+		m_leveliata.text = m_localization.Get("airport_" + airportid + "_iata");
+		m_levelcoords.text = m_localization.Get("airport_" + airportid + "_coords");
+		m_levelinfo.text = m_localization.Get("airport_" + airportid + "_info");
 		m_levelimage.spriteName = "airport_"+ airportid;
 		NGUITools.AddWidgetCollider(m_levelinfo.gameObject);
 	}
