@@ -140,13 +140,13 @@ public class AchievementsManager : MonoBehaviour {
     #region METHODS
 
     /// <summary>
-    /// acm_id indexes m_ids; a value outside 0..m_ids.Count-1 throws on Android only.
+    /// The position in m_ids; a value outside 0..m_ids.Count-1 throws on Android only.
     /// </summary>
-    public void GrantAchievement(int acm_id)
+    public void GrantAchievement(int index)
     {
         if (Application.platform == RuntimePlatform.Android)
         {
-            GlobalManager.GetGree.PostAchievement(m_ids[acm_id]);
+            GlobalManager.GetGree.PostAchievement(m_ids[index]);
         }
     }
 

@@ -62,11 +62,11 @@ public class EventManager : MonoBehaviour {
 	public void SetStartingList()
 	{			
 		m_startinglist = new List<EvType>();		
-		foreach(KeyValuePair<EvType, int> type in m_possibleevents)
+		foreach(KeyValuePair<EvType, int> entry in m_possibleevents)
 		{
-			for(int i = 0; i < type.Value; i++)
+			for(int i = 0; i < entry.Value; i++)
 			{
-				m_startinglist.Add(type.Key);
+				m_startinglist.Add(entry.Key);
 			}
 		}
 		m_startinglist.Shuffle();

@@ -187,8 +187,8 @@ public class Flight
 	// or not = for more than 2 passengers per flight
 	private System.Collections.Generic.List<FlightLuggage> GetRandomLuggageForPassenger(Passenger p, int number)
 	{
-		System.Collections.Generic.List<FlightLuggage> flight = new System.Collections.Generic.List<FlightLuggage>();		
-		for (int consider = 0; consider < number; consider++)
+		System.Collections.Generic.List<FlightLuggage> luggage = new System.Collections.Generic.List<FlightLuggage>();		
+		for (int i = 0; i < number; i++)
 		{
 			// Modifying m_initial inside its foreach is allowed here only because the loop breaks
 			// straight after the Remove.
@@ -199,7 +199,7 @@ public class Flight
 					// Ids count up per flight in the order bags are handed out, starting at 0.
 					fl.id = currentid;					
 					currentid++;
-					flight.Add(fl);
+					luggage.Add(fl);
 					// Remove it from initial
 					m_initial.Remove(fl);
 					break;
@@ -207,29 +207,27 @@ public class Flight
 			}
 		}
 		// May hold fewer bags than asked for when the pool has none left that this type can carry.
-		return flight;
+		return luggage;
 	}
 	private Passenger GetPassengerFromType(Player.PlayerType type)
 	{
 		Passenger p = new Passenger();
 		p.Type = type;
-		int con;
+		int count;
 		// Several bags need a level limit above one.
 		if (m_multipleluggage > 0 && m_maxluggage > 1)
 		{
 			// Return either one
-			int rand = UnityEngine.Random.Range(0, 2);
-			if (rand == 0)
+			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
 				// Only one
-				con = 1;
+				count = 1;
 			}
 			else
 			{							
 				// Gives a random amount from 1 to maxluggage -1
 				// Adds one to luggage to equal out that 0 is exculded
-				int random = UnityEngine.Random.Range(1, m_maxluggage);
-				con = random + 1;				
+				count = UnityEngine.Random.Range(1, m_maxluggage) + 1;				
 				// Only passengers who got several bags use up the flight's allowance.
 				m_multipleluggage--;
 			}
@@ -237,10 +235,10 @@ public class Flight
 		else
 		{
 			// No more duplicates
-			con = 1;
+			count = 1;
 		}
 
-		p.Luggage = GetRandomLuggageForPassenger(p, con);		
+		p.Luggage = GetRandomLuggageForPassenger(p, count);		
 		return p;
 	}
 	

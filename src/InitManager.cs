@@ -13,7 +13,7 @@ public class InitManager : MonoBehaviour {
         {
             GameObject go = new GameObject();
             go.name = "GlobalManager";
-            GlobalManager gm = go.AddComponent<GlobalManager>();
+            go.AddComponent<GlobalManager>();
         }
 		yield return null;
         // Its Awake has already set the instance by now, but IsInitialized stays false until

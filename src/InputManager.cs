@@ -213,7 +213,7 @@ public class InputManager : MonoBehaviour {
 					GlobalManager.GetLevel.Players.PlayerClicked(hit.collider.GetComponent<Player>());
 				break;
 			case(HitTarget.TARGET):
-				GlobalManager.GetLevel.Players.TargetClicked(hit.collider.GetComponent<Target>() as Target);
+				GlobalManager.GetLevel.Players.TargetClicked(hit.collider.GetComponent<Target>());
 				break;
 			case(HitTarget.SPECIALBAG):
 				GlobalManager.GetLevel.Players.SpecialBagHit();                

@@ -142,11 +142,11 @@ public class LevelManager : MonoBehaviour
 		{
 			if(GlobalManager.GetSavemanager.GetAirport().id != "6")
 			{
-				GameObject amex 	= (GameObject)Instantiate(Resources.Load("Prefabs/amex"));
+				Instantiate(Resources.Load("Prefabs/amex"));
 			}
 			else
 			{
-				GameObject clown 	= (GameObject)Instantiate(Resources.Load("Prefabs/clown"));
+				Instantiate(Resources.Load("Prefabs/clown"));
 			}
 		}
 		

@@ -75,8 +75,8 @@ public class SaveManager : MonoBehaviour {
   // JSon
   // ====================================================================
   IEnumerator DecodeJSON() {
-    Hashtable answerData = (Hashtable)MiniJSON.jsonDecode(GetGameSettings());
-    Hashtable airports = (Hashtable)answerData["airports"];
+    Hashtable gamedata = (Hashtable)MiniJSON.jsonDecode(GetGameSettings());
+    Hashtable airports = (Hashtable)gamedata["airports"];
 
     foreach(DictionaryEntry airport in airports) {
       Airport tmp_airport = new Airport();
@@ -158,7 +158,7 @@ public class SaveManager : MonoBehaviour {
     m_airports.Sort(delegate(Airport a1, Airport a2) { return a1.id.CompareTo(a2.id); });
 
     // Settings
-    Hashtable settings = (Hashtable)answerData["Settings"];
+    Hashtable settings = (Hashtable)gamedata["Settings"];
 
     // Passengers
     Hashtable setting_passengers = (Hashtable)settings["passengers"];
@@ -205,7 +205,7 @@ public class SaveManager : MonoBehaviour {
   // ====================================================================
   public IEnumerator Initialize() {
     // Get First RUN
-    m_firstrun = PlayerPrefs.GetInt("firstrun", 0) == 0 ? true : false;
+    m_firstrun = PlayerPrefs.GetInt("firstrun", 0) == 0;
     if(m_firstrun) PlayerPrefs.SetInt("firstrun", 1);
 
     yield return StartCoroutine(DecodeJSON());
@@ -225,11 +225,11 @@ public class SaveManager : MonoBehaviour {
   }
   // ====================================================================
   private bool GetAirportAvailable(int airportid) {
-    return PlayerPrefs.GetInt("airport_"+airportid, 0) == 1 ? true : false;
+    return PlayerPrefs.GetInt("airport_"+airportid, 0) == 1;
   }
   // ====================================================================
   private bool GetLevelFinished(int airportid, int levelid) {
-    return PlayerPrefs.GetInt("level_"+airportid+"_"+levelid, 0) == 1 ? true : false;
+    return PlayerPrefs.GetInt("level_"+airportid+"_"+levelid, 0) == 1;
   }
 
   // ====================================================================
