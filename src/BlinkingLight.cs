@@ -3,7 +3,7 @@ using System.Collections;
 
 public class BlinkingLight : MonoBehaviour
 {
-	private float timer = 0.5f;
+	private float m_interval = 0.5f;
 	
 	/// <summary>
 	/// Toggles the light every 0.5 seconds for as long as the component exists.
@@ -12,7 +12,7 @@ public class BlinkingLight : MonoBehaviour
 	{
 	    while (true)
 		{
-	        yield return new WaitForSeconds(timer);
+	        yield return new WaitForSeconds(m_interval);
 	        light.enabled = !light.enabled;
 	    }
 	}

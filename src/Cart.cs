@@ -5,7 +5,7 @@ public class Cart : MonoBehaviour {
 	/// <summary>
 	/// Counts the bags attached so far. It sets how high the next bag sits.
 	/// </summary>
-	private int yposition = 0;
+	private int m_luggagecount = 0;
 
 	// Use this for initialization
 	void Start () {
@@ -30,9 +30,9 @@ public class Cart : MonoBehaviour {
 		}
 
         // Each bag sits 0.02 higher than the last. The third bag is at 0.03 + 2 * 0.02 = 0.07.
-        g.transform.localPosition = new Vector3(0f, 0.03f + yposition * 0.02f, 0.06f);
+        g.transform.localPosition = new Vector3(0f, 0.03f + m_luggagecount * 0.02f, 0.06f);
         g.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
         g.transform.localRotation = Quaternion.Euler(new Vector3(0f, 300f, 0f));
-		yposition++;
+		m_luggagecount++;
     }
 }

@@ -6,7 +6,7 @@ public class Luggage : MonoBehaviour {
 	public enum LuggageType{ SPORTBAG, HARDCASE, TROLLY, GUITAR, SURFBOARD, BEAUTYCASE, GIFT, TUSK, CLOTHBAG, CHILDLUGGAGE, PACKAGE, BACKPACK,TERRARIUM,CORAL,SAFE,BOTTLE,FOLDER,PELT,MONEYBAG,JERSEY,ROPE,CAMERA,WALKING_AID,SHOPPING_BAG,BUSY_BAG,LAPTOP_CASE};
 	
 	private bool m_iscarried;
-	private Belt m_attached;
+	private Belt m_attachedbelt;
 	private int m_index;
 	private FlightLuggage m_attachedluggage;
 	
@@ -36,10 +36,10 @@ public class Luggage : MonoBehaviour {
 		m_attachedluggage.collected=true;
 		if(!player.HasCart) {
 			transform.parent=player.m_righthand;
-			Transform[] tar=GetComponentsInChildren<Transform>();
+			Transform[] children=GetComponentsInChildren<Transform>();
 			// All children are reset to the hand origin; the cases below then apply per-type
 			// offsets, and other types stay at the origin.
-			foreach(Transform t in tar) {
+			foreach(Transform t in children) {
 				t.localPosition=Vector3.zero;
 				t.localRotation=Quaternion.Euler(Vector3.zero);
 				t.localScale=Vector3.one;
@@ -71,7 +71,7 @@ public class Luggage : MonoBehaviour {
 		else {
 			player.Cart.AttachLuggage(this.gameObject);	
 		}
-		m_attached.RemoveLuggage(this);
+		m_attachedbelt.RemoveLuggage(this);
 	}
 	
 	private float m_oldspeed;
@@ -144,11 +144,11 @@ public class Luggage : MonoBehaviour {
 	}
 	
 	public Belt AttachedBelt {
-		get { return m_attached;}
+		get { return m_attachedbelt;}
 		set { 
 			// Assigning registers the bag with the belt, so null must not be passed.
-			m_attached=value;
-			m_attached.RegisterLuggage(this); 
+			m_attachedbelt=value;
+			m_attachedbelt.RegisterLuggage(this); 
 		}
 	}
 	

@@ -9,7 +9,7 @@ public class LuggageModel : MonoBehaviour {
 	
 	public bool IsActiveCollider { get; set;}
 	
-	private float m_random;
+	private float m_randomangle;
 	
 	public float yoffset;
 	
@@ -33,15 +33,15 @@ public class LuggageModel : MonoBehaviour {
 	}
 	
 	private void AssignRandomRotation() {
-		m_random=UnityEngine.Random.Range(0,360);
-		transform.Rotate(new Vector3(0f,m_random,0f));
+		m_randomangle=UnityEngine.Random.Range(0,360);
+		transform.Rotate(new Vector3(0f,m_randomangle,0f));
 	}
 	
 	/// <summary>
 	/// Undoes the random spin so a carried bag sits in the hand as authored.
 	/// </summary>
 	public void RotateBack() {
-		transform.Rotate(new Vector3(0f,-m_random,0f));
+		transform.Rotate(new Vector3(0f,-m_randomangle,0f));
 	}
 	
 	/// <summary>

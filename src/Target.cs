@@ -67,8 +67,8 @@ public class Target : MonoBehaviour {
 	/// </summary>
 	private void CalculateCenter() {
 		
-		Transform[] tc=GetComponentsInChildren<Transform>();
-		foreach(Transform t in tc) {
+		Transform[] children=GetComponentsInChildren<Transform>();
+		foreach(Transform t in children) {
 			if(t.gameObject.name=="Center") {
 				m_center=t.position;
 			}
