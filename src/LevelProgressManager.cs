@@ -7,7 +7,7 @@ public class LevelProgressManager : MonoBehaviour {
 	/// methods to affect the live goal.
 	/// </summary>
 	public struct Goal {
-		public LevelProgressManager.GoalType Type;
+		public GoalType Type;
 		public int ShouldNumber;
 		public int HaveNumber;
 	};
@@ -19,7 +19,7 @@ public class LevelProgressManager : MonoBehaviour {
 	
 	private int m_score;
 	private int m_totalscore;
-	private LevelProgressManager.Goal m_currentgoal;
+	private Goal m_currentgoal;
 		
 	public void Initialize(){
 		m_totalscore = GlobalManager.GetSavemanager.GetScore();
@@ -91,7 +91,7 @@ public class LevelProgressManager : MonoBehaviour {
 	
 	
 	
-	public LevelProgressManager.Goal CurrentGoal{
+	public Goal CurrentGoal{
 		get{
 			return m_currentgoal;
 		}

@@ -37,7 +37,7 @@ public class Player : MonoBehaviour {
 	private bool m_ispaused = false;
 	
 	private Animator m_anim;
-	private Player.PlayerType m_type = Player.PlayerType.NONE;
+	private PlayerType m_type = PlayerType.NONE;
 	
 	// Luggage
 	private List<FlightLuggage> m_wantedluggage = new List<FlightLuggage>();
