@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 public class WaitingPosition {
 	public Vector3 position;
@@ -91,10 +92,11 @@ public class WaitingArea : MonoBehaviour {
 	}
 	
 	public void OnDrawGizmos() {
-		if(m_free.Count==0) {
+		if(m_free.Count+m_taken.Count==0) {
 			return;
 		}
-		foreach(WaitingPosition wp in m_free) {
+		// Free spots are drawn blue and taken ones red.
+		foreach(WaitingPosition wp in m_free.Concat(m_taken)) {
 			Gizmos.color=Color.blue;
 			if(wp.taken) {
 				Gizmos.color=Color.red;
